@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no state or behaviour.
+/// </summary>
+public class FigureQuad : MonoBehaviour
+{
+    public FigureQuad()
+    {
+    }
+}

@@ -1,0 +1,44 @@
+using UnityEngine;
+
+using GooglePlayGames;
+using GooglePlayGames.BasicApi;
+using UnityEngine.SocialPlatforms;
+
+/// <summary>
+/// One-shot read of the player's own board entry. It destroys itself after the callback.
+/// </summary>
+public class gp_update_rank : CallbackExtentionObject
+{
+    public void Work(string leaderboard_id)
+    {
+        Helper.trace("call update rank for: " + leaderboard_id);
+        // PlayerCentered with one result returns just the player's row, and PlayerScore carries
+        // its rank and value.
+        PlayGamesPlatform.Instance.LoadScores(
+            leaderboard_id,
+            LeaderboardStart.PlayerCentered,
+            1,///maxResults 
+            LeaderboardCollection.Public,
+            LeaderboardTimeSpan.AllTime, 
+            (data) => {
+                IScore ps = data.PlayerScore;
+                Helper.trace("rank/score for: " + leaderboard_id + " is: " + ps.rank + " / " + ps.value);
+                // Passed on as object. gp_base casts it back to IScore.
+                Delete(ps);
+            });
+    }
+    //------------------------------------------------------------------------
+    void Delete (object score_obj)
+    {
+        CallCallback(score_obj);
+        Destroy(gameObject);
+    }
+    //------------------------------------------------------------------------
+    public static void UpdateRank(string leaderboard_id, WhateverType callback)
+    {
+        GameObject obj_updating_rank = new GameObject("updating_rank");
+        gp_update_rank gr = obj_updating_rank.AddComponent<gp_update_rank>();
+        gr.SetCallback(callback);
+        gr.Work(leaderboard_id);
+    }
+}

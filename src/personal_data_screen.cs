@@ -1,0 +1,108 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class personal_data_screen : screen_base 
+{
+	public delegate void WhateverType2(bool flag);
+
+    WhateverType2 on_close2;
+    
+    public override void Start() 
+	{
+        b_save_prev = true;
+        b_vip = true;
+        
+		base.Start();
+
+		AnimateAppear	();
+
+		GameObject go = Helper.getChildGameObject(gameObject, "YesButton");
+		Button btn = go.GetComponent<Button>();
+		if (btn)
+			btn.onClick.AddListener		(delegate {Yes();});
+
+		go = Helper.getChildGameObject(gameObject, "NoButton");
+		btn = go.GetComponent<Button>();
+		if (btn)
+			btn.onClick.AddListener		(delegate {No();});
+	}
+	
+	void PolicyCallback(bool flag)
+	{
+		if (flag)
+		{
+            Yes();
+		}
+		else
+		{
+			No();
+		}
+	}
+
+	void Yes()
+	{
+		SoundManager.PlaySound		("tap");
+
+		Close(true);
+	}
+
+	void No()
+	{
+		SoundManager.PlaySound		("tap");
+
+		Close(false);
+	}
+
+	public void Init(WhateverType2 callback)
+	{
+		on_close2						= callback;
+	}
+
+	/// <summary>
+	/// Only acceptance starts ads, stores consent and closes; declining keeps the dialog open and
+	/// shows an explanation box.
+	/// </summary>
+	void Close(bool flag)
+	{
+		if (flag)
+		{
+			Appodeal_Init.Init			();
+			PlayerPrefs.SetInt			("personal_data_flag", 1);
+
+		    if (on_close2 != null)      on_close2(flag);
+
+			Close						();
+		}
+		else
+		{
+			MessageBox.Init				(Language.GetString("sPersonalMessage"));
+		}
+	}
+
+	public static personal_data_screen Create(WhateverType2 callback)
+	{
+		// Once consent is stored, the dialog is skipped and the callback gets true at once.
+		bool b_closed			= PlayerPrefs.GetInt("personal_data_flag") == 1;
+
+		if (b_closed)
+		{
+			if (callback != null) callback(true);
+			return null;
+		}
+
+		personal_data_screen screen = Helper.CreateFromResourcesOnce<personal_data_screen>("PersonalDataScreen");
+		if (screen)
+		{
+			screen.Init				(callback);
+			return screen;
+		}
+
+		// If the prefab could not be made, this returns null and the callback is never called.
+		return null;
+	}
+
+	public static bool IfAccepted()
+	{
+		return PlayerPrefs.GetInt("personal_data_flag") == 1;
+	}
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Shop variant built from "ShopScreenOct" over the m_avatars_oct list.
+/// </summary>
+public class shop_screen_oct : shop_screen_base
+{
+    static public void Create(WhateverType callback){
+        shop_screen_base go = Helper.CreateFromResourcesOnce<shop_screen_base>("ShopScreenOct");
+        if(go){
+            go.Init();
+            gui_menu.m_inst.Hide();
+            gui_info.m_inst.Hide(false);
+            go.Show(false);
+            go.SetCallback(callback);
+        }
+    }
+
+    /// <summary>
+    /// Unlike shop_screen, coin affordability of a random skin is not considered here.
+    /// </summary>
+    static public bool IfNeedAttention(){
+        for (int i = 0; i < ShopParams.m_avatars_oct.Count; i++){
+            if(ShopParams.m_avatars_oct[i].IfNeedAttention()) return true;
+        }
+        return false;
+    }
+}

@@ -1,0 +1,76 @@
+using System.Xml;
+using UnityEngine;
+
+public class st_figures
+{
+    public float height;
+    public float move_p;
+    //blocks
+    public float[] p_types = new float[11];
+
+    private float p_summ;
+
+    public void Init(XmlElement node)
+    {
+        height = float.Parse(node.GetAttribute("height"));
+        move_p = float.Parse(node.GetAttribute("move_p"));
+
+        float p = float.Parse(node.GetAttribute("simple"));
+        p_types[0] = p;
+
+        p = float.Parse(node.GetAttribute("explosion"));
+        p_types[1] = p;
+
+        p = float.Parse(node.GetAttribute("water"));
+        p_types[4] = p;
+
+        p = float.Parse(node.GetAttribute("ice"));
+        p_types[2] = p;
+
+        p = float.Parse(node.GetAttribute("sand"));
+        p_types[3] = p;
+
+        p = float.Parse(node.GetAttribute("hole"));
+        p_types[5] = p;
+
+        p = float.Parse(node.GetAttribute("rockets"));
+        p_types[6] = p;
+
+        p = float.Parse(node.GetAttribute("rockets2"));
+        p_types[7] = p;
+
+        p = float.Parse(node.GetAttribute("teleport"));
+        p_types[8] = p;
+
+        p = float.Parse(node.GetAttribute("coin"));
+        p_types[10] = p;
+
+        // The total weight, so the weights need not add up to 1.
+        for (int i = 0; i < p_types.Length; i++)
+            p_summ += p_types[i];
+    }
+
+    /// <summary>
+    /// In moves mode, a move figure is taken first with probability move_p. Otherwise it is a
+    /// weighted pick: with simple 3 and explosion 1, a roll in 0..4 gives simple up to 3 and
+    /// explosion above.
+    /// </summary>
+    public Figure_Base.FigureType GetRandomType()
+    {
+        if (gui_select_game.m_inst.m_mode == Stage.GameMode.moves && Random.value < move_p)
+        {
+            return Figure_Base.FigureType.move;
+        }
+
+        float random_value = Random.value * p_summ;
+        float current_val = 0f;
+        for (int i = 0; i < p_types.Length; i++)
+        {
+            current_val += p_types[i];
+            if (random_value <= current_val)
+                return (Figure_Base.FigureType)i;
+        }
+        // Fallback for a roll that rounding leaves above the final running total.
+        return Figure_Base.FigureType.simple;
+    }
+}
