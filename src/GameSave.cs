@@ -121,7 +121,7 @@ public class GameSave : MonoBehaviour
         return true;
     }
     //------------------------------------------------------------------------
-    public static void ChangeParam(object id, int increase)
+    public static void ChangeParam(object id, int increase = 1)
     {
         // No bounds check, so the result may be negative.
         var n = GetParam(id);

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using EZObjectPools;
 using UnityEngine.SceneManagement;
-using UnityEngine.Profiling;
 
 public class Helper : MonoBehaviour
 {

@@ -162,9 +162,9 @@ public class Hero : MonoBehaviour
     {
         string id;
         st_avatar avatar_dta;
-        // Each mode reads its own saved id: clear uses the oct id and oct data, moves uses the
+        // Each mode reads its own saved id: octagon uses the oct id and oct data, moves uses the
         // move id, and every other mode uses the general id.
-        if (gui_select_game.m_inst.m_mode == Stage.GameMode.clear)
+        if (gui_select_game.m_inst.m_mode == Stage.GameMode.octagon)
         {
             id = GetAvatarOctID();
             avatar_dta = ShopParams.GetAvatarOctDta(id);

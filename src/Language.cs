@@ -17,7 +17,7 @@ public class Language : MonoBehaviour
 		private JSONObject json_en;
 		private JSONObject json_current;
 
-		List<language_string> strings = new List<language_string >();
+		List<LanguageString> strings = new List<LanguageString >();
 
 		public void Start()
 		{

@@ -1,3 +1,4 @@
+using System.Linq;
 using DG.Tweening;
 using UnityEngine;
 
@@ -34,6 +35,24 @@ public class Rocket : MonoBehaviour
     void Start()
     {
     
+    }
+
+    // The rocket of a figure homes on the highest free figure of type T and marks it, so a second
+    // rocket takes the next one.
+    public void Init<T>( Figure_Base owner ) where T : Figure_Base
+    {
+        b_hero = owner is Figure;
+        m_rot_speed = Random.Range( -m_rotation_speed, m_rotation_speed );
+
+        foreach( T figure in Object.FindObjectsOfType<T>().OrderByDescending( tr<T> ) )
+        {
+            if( figure != owner && figure.IfActive() && !figure.IfTargeted() )
+            {
+                m_target = figure;
+                figure.SetTargeted();
+                break;
+            }
+        }
     }
 
     void Update()

@@ -30,11 +30,11 @@ public class StagePrefabs : MonoBehaviour
     }
 
     /// <summary>
-    /// The octagon_tank mode gets the octagon hero. Every other mode gets the regular one.
+    /// The octagon mode gets the octagon hero. Every other mode gets the regular one.
     /// </summary>
     public GameObject GetHeroPrefab()
     {
-        if( gui_select_game.m_inst.m_mode == gui_select_game.Mode.octagon_tank )
+        if( gui_select_game.m_inst.m_mode == Stage.GameMode.octagon )
         {
             return m_hero_oct;
         }

@@ -86,9 +86,9 @@ public class shop_avatar : MonoBehaviour
         }
         else
         {
-            // Tapping a locked coin skin does nothing; other unlock types open an info screen with
+            // A locked skin opens an info screen (a coin skin's has the buy button) with
             // UpdateStatus as its callback.
-            if (m_dta.unlock_type != ShopParams.ShopPackType.coins)
+            if (m_dta.unlock_type != ShopParams.ShopPackType.none)
             {
                 shop_info.Create        (m_dta, UpdateStatus);
             }
@@ -98,7 +98,7 @@ public class shop_avatar : MonoBehaviour
     public void Dress()
     {
         if (gui_select_game.m_inst.m_mode == Stage.GameMode.simple)  Hero.SaveAvatarID(m_dta);
-        else if (gui_select_game.m_inst.m_mode == Stage.GameMode.octo)   Hero.SaveAvatarOctID(m_dta);
+        else if (gui_select_game.m_inst.m_mode == Stage.GameMode.octagon)   Hero.SaveAvatarOctID(m_dta);
         else if (gui_select_game.m_inst.m_mode == Stage.GameMode.moves)  Hero.SaveAvatarMoveID(m_dta);
 
         m_dta.SetNeedAttention              (false);
