@@ -22,7 +22,7 @@ public class BackButtonController : MonoBehaviour
                 return;
             }
 
-            shop_screen shop_screen = FindObjectOfType<shop_screen>();
+            shop_screen_base shop_screen = FindObjectOfType<shop_screen_base>();
             if (shop_screen)
             {
                 shop_screen.Close();

@@ -5,9 +5,7 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
-        InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, InExpo, OutExpo, InOutExpo, InCirc, OutCirc, InOutCirc,
-        InBack, OutBack, InOutBack }
+    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InBack, OutBack, InOutBack }
 
     public delegate void TweenCallback();
 
@@ -136,7 +134,7 @@ namespace DG.Tweening
 
     static class Eases
     {
-        // The "in" curve of each family (Sine, Quad, Cubic, Quart, Quint, Expo, Circ, Back); out and in-out are built from it.
+        // The "in" curve of each family (Sine, Quad, Cubic, Back); out and in-out are built from it.
         static float In(int family, float t)
         {
             switch (family)
@@ -144,10 +142,6 @@ namespace DG.Tweening
                 case 0: return 1f - Mathf.Cos(t * Mathf.PI / 2f);
                 case 1: return t * t;
                 case 2: return t * t * t;
-                case 3: return t * t * t * t;
-                case 4: return t * t * t * t * t;
-                case 5: return t <= 0f ? 0f : Mathf.Pow(2f, 10f * (t - 1f));
-                case 6: return 1f - Mathf.Sqrt(1f - t * t);
                 default: return t * t * (2.70158f * t - 1.70158f);
             }
         }

@@ -28,8 +28,8 @@ public class iTween : MonoBehaviour
         it.m_to = F(args, "to");
         it.m_time = F(args, "time");
         it.m_delay = F(args, "delay");
-        string ease = args["easetype"] as string ?? "easeOutExpo";
-        if (!Enum.TryParse(ease.StartsWith("ease") ? ease.Substring(4) : ease, true, out it.m_ease)) it.m_ease = Ease.OutExpo;
+        string ease = args["easetype"] as string ?? "linear";
+        if (!Enum.TryParse(ease.StartsWith("ease") ? ease.Substring(4) : ease, true, out it.m_ease)) it.m_ease = Ease.Linear;
         it.m_onupdate = args["onupdate"] as string;
         it.m_oncomplete = args["oncomplete"] as string;
         it.m_complete_target = args["oncompletetarget"] as GameObject ?? target;

@@ -189,6 +189,11 @@ namespace UnityEngine
         static Rigidbody2D[] s_cb = new Rigidbody2D[0], s_bodies = new Rigidbody2D[0];
         static float[] s_x0 = new float[0], s_y0 = new float[0], s_x1 = new float[0], s_y1 = new float[0], s_key = new float[0];
         static int[] s_next = new int[0], s_layer = new int[0];
+        static int[] s_ord = new int[0];
+        static float[] s_sy = new float[0], s_dev = new float[0];
+        static bool[] s_isFar = new bool[0];
+        static readonly List<int> s_far = new List<int>(), s_near = new List<int>();
+        static float s_tau, s_H;
         static int s_n, s_stamp;
         static HashSet<(Collider2D, Collider2D)> s_touch = new HashSet<(Collider2D, Collider2D)>(new PairEq()), s_touchNew = new HashSet<(Collider2D, Collider2D)>(new PairEq());
         static readonly List<(int i, int j, float touch)> s_cand = new List<(int, int, float)>();
@@ -196,6 +201,18 @@ namespace UnityEngine
         static readonly List<Rigidbody2D> s_push = new List<Rigidbody2D>();
         static readonly List<Collision2D> s_msg = new List<Collision2D>();
 
+        // colliders that may reach into the band ya..yb: from the table sorted by bottom at the start of the step
+        // (each within s_tau of where it was), plus those that have moved further since
+        static List<int> Near(float ya, float yb)
+        {
+            s_near.Clear();
+            int a = 0, b = s_n;
+            float from = ya - s_H - s_tau;
+            while (a < b) { int c = (a + b) / 2; if (s_sy[c] < from) a = c + 1; else b = c; }
+            for (; a < s_n && s_sy[a] <= yb + s_tau; a++) if (!s_isFar[s_ord[a]]) s_near.Add(s_ord[a]);
+            s_near.AddRange(s_far);
+            return s_near;
+        }
         static void Grow<T>(ref T[] a, int n) { if (a.Length < n) Array.Resize(ref a, n * 2); }
 
         public static void Simulate(float step)
@@ -232,6 +249,12 @@ namespace UnityEngine
                 s_bodies[m] = rb; s_key[m++] = key;
             }
             Array.Sort(s_key, s_bodies, 0, m);
+            Grow(ref s_sy, s_n); Grow(ref s_ord, s_n); Grow(ref s_dev, s_n); Grow(ref s_isFar, s_n);
+            s_H = 0;
+            s_far.Clear();
+            for (int k = 0; k < s_n; k++) { s_sy[k] = s_y0[k]; s_ord[k] = k; s_dev[k] = 0; s_isFar[k] = false; s_H = Math.Max(s_H, s_y1[k] - s_y0[k]); }
+            s_tau = s_H / 4;
+            Array.Sort(s_sy, s_ord, 0, s_n);
             for (int b = 0; b < m; b++) Move(s_bodies[b], step);
 
             (s_touch, s_touchNew) = (s_touchNew, s_touch);
@@ -250,7 +273,7 @@ namespace UnityEngine
             rb.m_force = Vector2.zero; rb.m_torque = 0;
             v *= 1f / (1f + rb.drag * dt);
             rb.angularVelocity *= 1f / (1f + 0.05f * dt);
-            if (rb.angularVelocity != 0) Turn(rb, dt);
+            float dev = rb.angularVelocity != 0 ? Turn(rb, dt) : 0;
             float dx = v.x * dt, dy = v.y * dt;
             if (rb.m_head >= 0)
             {
@@ -258,13 +281,15 @@ namespace UnityEngine
                 for (int i = rb.m_head; i >= 0; i = s_next[i]) { s_x0[i] += dx; s_x1[i] += dx; }
                 if (dy != 0) dy = Sweep(rb, s_y0, s_y1, s_x0, s_x1, dy, ref v, true);
                 for (int i = rb.m_head; i >= 0; i = s_next[i]) { s_y0[i] += dy; s_y1[i] += dy; }
+                for (int i = rb.m_head; i >= 0; i = s_next[i])
+                    if ((s_dev[i] += dev + Math.Abs(dy)) > s_tau && !s_isFar[i]) { s_isFar[i] = true; s_far.Add(i); }
             }
             rb.velocity = v;
             if (dx != 0 || dy != 0) rb.transform.position += new Vector3(dx, dy, 0);
         }
 
         // turns the body; a turn that would carry it into a collider it did not overlap stops its spin instead
-        static void Turn(Rigidbody2D rb, float dt)
+        static float Turn(Rigidbody2D rb, float dt)
         {
             Transform t = rb.transform;
             Quaternion r0 = t.rotation;
@@ -274,12 +299,19 @@ namespace UnityEngine
             {
                 Bounds b = s_col[i].bounds;
                 float x0 = b.min.x, y0 = b.min.y, x1 = b.max.x, y1 = b.max.y;
-                for (int j = 0; j < s_n; j++)
+                foreach (int j in Near(y0, y1))
                     if (!ReferenceEquals(s_cb[j], rb) && (s_ignore[s_layer[i]] >> s_layer[j] & 1) == 0 && !Over(s_x0[i], s_y0[i], s_x1[i], s_y1[i], j) && Over(x0, y0, x1, y1, j))
-                    { t.rotation = r0; rb.angularVelocity = 0; return; }
+                    { t.rotation = r0; rb.angularVelocity = 0; return 0; }
                 s_turn.Add((i, x0, y0, x1, y1));
             }
-            foreach (var (i, x0, y0, x1, y1) in s_turn) { s_x0[i] = x0; s_y0[i] = y0; s_x1[i] = x1; s_y1[i] = y1; }
+            float dev = 0;
+            foreach (var (i, x0, y0, x1, y1) in s_turn)
+            {
+                dev = Math.Max(dev, Math.Max(Math.Abs(y0 - s_y0[i]), Math.Abs(y1 - s_y1[i])));
+                s_H = Math.Max(s_H, y1 - y0);
+                s_x0[i] = x0; s_y0[i] = y0; s_x1[i] = x1; s_y1[i] = y1;
+            }
+            return dev;
         }
         static float Ax(Vector2 v, bool y) => y ? v.y : v.x;
         static Vector2 Ax(Vector2 v, bool y, float s) => y ? new Vector2(v.x, s) : new Vector2(s, v.y);
@@ -293,7 +325,9 @@ namespace UnityEngine
             s_cand.Clear();
             float d0 = d;
             for (int i = rb.m_head; i >= 0; i = s_next[i])
-                for (int j = 0; j < s_n; j++)
+            {
+                float ya = vertical ? lo[i] + Math.Min(0, d0) : olo[i], yb = vertical ? hi[i] + Math.Max(0, d0) : ohi[i];
+                foreach (int j in Near(ya, yb))
                 {
                     if (ReferenceEquals(s_cb[j], rb) || Math.Min(ohi[i], ohi[j]) - Math.Max(olo[i], olo[j]) <= Eps) continue;
                     if (Math.Min(hi[i], hi[j]) - Math.Max(lo[i], lo[j]) > Eps || (s_ignore[s_layer[i]] >> s_layer[j] & 1) != 0) continue;
@@ -303,13 +337,13 @@ namespace UnityEngine
                     s_cand.Add((i, j, touch));
                     d = d0 > 0 ? Math.Min(d, touch) : Math.Max(d, touch);
                 }
-            bool hit = false, hard = false;
+            }
+            bool hard = false;
             float mass = rb.mass, mom = rb.mass * Ax(v, vertical);
             s_push.Clear();
             foreach (var (i, j, touch) in s_cand)
             {
                 if (Math.Abs(touch - d) > Eps) continue;
-                hit = true;
                 Rigidbody2D o = s_cb[j];
                 if (o is null || o.bodyType != RigidbodyType2D.Dynamic) hard = true;
                 else if ((Ax(v, vertical) - Ax(o.velocity, vertical)) * d0 > 0 && !s_push.Contains(o)) { s_push.Add(o); mass += o.mass; mom += o.mass * Ax(o.velocity, vertical); }
@@ -324,7 +358,7 @@ namespace UnityEngine
                 s_msg.Add(new Collision2D { collider = a, otherCollider = b, rigidbody = rb, gameObject = a.gameObject, relativeVelocity = -rv, contacts = new[] { new ContactPoint2D { point = p, relativeVelocity = -rv } } });
             }
             if (hard) { if (vertical) v.y = 0; }
-            else if (hit && s_push.Count > 0)
+            else if (s_push.Count > 0)
             {
                 float sv = mom / mass;
                 v = Ax(v, vertical, sv);
