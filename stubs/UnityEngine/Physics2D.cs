@@ -129,7 +129,6 @@ namespace UnityEngine
             if (ignore) { s_ignore[layer1] |= 1 << layer2; s_ignore[layer2] |= 1 << layer1; }
             else { s_ignore[layer1] &= ~(1 << layer2); s_ignore[layer2] &= ~(1 << layer1); }
         }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => (s_ignore[layer1] >> layer2 & 1) != 0;
 
         static bool Live(Collider2D c, int mask) => c.enabled && c.gameObject.activeInHierarchy && (mask >> c.gameObject.layer & 1) != 0;
 
