@@ -21,11 +21,11 @@ public class Appodeal_Init : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs on every focus gain. Init returns immediately once it has succeeded.
+    /// Runs on every focus gain, once the player has consented. Init returns immediately once it has succeeded.
     /// </summary>
     private void OnApplicationFocus(bool focus)
     {
-        if (focus)
+        if (focus && personal_data_screen.IfAccepted())
             Init();
     }
 

@@ -47,7 +47,7 @@ public class shop_avatar : MonoBehaviour
     public void UpdateStatus()
     {
         string cur_id = string.Empty;
-        // Only simple and moves modes look up a current id; in other modes it stays empty.
+        // Each mode looks up its own current id.
         if (gui_select_game.m_inst.m_mode == Stage.GameMode.simple) 
         {
             cur_id = Hero.GetAvatarID();
@@ -55,6 +55,10 @@ public class shop_avatar : MonoBehaviour
         else if (gui_select_game.m_inst.m_mode == Stage.GameMode.moves)
         {
             cur_id = Hero.GetAvatarMoveID();
+        }
+        else if (gui_select_game.m_inst.m_mode == Stage.GameMode.octagon)
+        {
+            cur_id = Hero.GetAvatarOctID();
         }
 
         m_mark.SetActive                        (cur_id == m_dta.id);

@@ -14,7 +14,7 @@ public static class Commands
         switch (a[0])
         {
             case "wait": Engine.Run(F(a[1])); break;
-            case "click": Click(a[1]); Engine.Frame(); break;
+            case "click": Click(a[1]); break;
             case "tap": Tap(F(a[1]), F(a[2])); break;
             case "drag": Drag(F(a[1]), F(a[2]), F(a[3]), F(a[4])); break;
             case "key": Engine.PressKey(Enum.Parse<KeyCode>(a[1])); Engine.Frame(); break;
@@ -27,7 +27,8 @@ public static class Commands
 
     static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-    // Presses the active Button or Toggle on the object named NAME ("Parent/NAME" picks among namesakes).
+    // Presses the active Button or Toggle on the object named NAME ("Parent/NAME" picks among namesakes)
+    // as a finger does: down at its place on the screen, a frame, up there with the click, a frame.
     public static bool Click(string path)
     {
         string[] names = path.Split('/');
@@ -39,18 +40,29 @@ public static class Commands
                 continue;
             if (b && b.enabled)
             {
-                b.onClick.Invoke();
+                Press(go, () => b.onClick.Invoke());
                 return true;
             }
             Toggle t = go.GetComponent<Toggle>();
             if (t && t.enabled)
             {
-                t.isOn = !t.isOn;
+                Press(go, () => t.isOn = !t.isOn);
                 return true;
             }
         }
         Console.WriteLine("nothing to click: " + path);
+        Engine.Frame();
         return false;
+    }
+
+    static void Press(GameObject go, Action click)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(go.transform.position);
+        Engine.Pointer(p, TouchPhase.Began);
+        Engine.Frame();
+        Engine.Pointer(p, TouchPhase.Ended);
+        click();
+        Engine.Frame();
     }
 
     static bool Under(GameObject go, string[] names)

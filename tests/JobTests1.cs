@@ -35,6 +35,7 @@ public class JobTests1
         Play.Do("click MessageClose", "wait 1");
         Assert.NotNull(Play.Obj("PersonalDataScreen(Clone)"));
         Assert.DoesNotContain("FB: Init", Play.Log);
+        Assert.DoesNotContain("Appodeal: initialize", Play.Log);
         Play.Do("click YesButton", "wait 1");
         Assert.Null(Play.Obj("PersonalDataScreen(Clone)"));
         foreach (string s in new[] { "Appodeal: initialize", "FB: Init", "GooglePlay: signed in", "LoadScores YOUR_LEADERBOARD_ID_0", "LoadScores YOUR_LEADERBOARD_ID_2" })
@@ -47,10 +48,11 @@ public class JobTests1
         File.Delete(prefs);
         Assert.Null(Play.Obj("PersonalDataScreen(Clone)"));
         Assert.Contains("FB: Init", Play.Log);
+        Assert.Contains("Appodeal: initialize", Play.Log);
         Assert.Equal(0, UnityEngine.Engine.Exceptions);
     }
 
-    // Job 2: arrows and drags pick the mode, which is saved; locked modes show their price; buying takes coins or shows the counter.
+    // Job 2: arrows and drags pick the mode, which is saved; locked modes show their price; buying takes coins or shows the counter; Play after a drag plays.
     [Fact]
     public void ChooseMode()
     {
@@ -75,6 +77,8 @@ public class JobTests1
         Assert.Equal(20, GameSave.GetCoins());
         Assert.NotNull(Play.Obj("OctagonLocked"));
         Assert.True(Shown("CoinsPanel"));
+        Play.Do("drag 800 1000 300 1000", "wait 1", "click PlayButton", "wait 1");
+        Assert.Null(Play.Obj("Menu"));
     }
 
     // Job 3: Play opens the HUD and the scripted first pile; taps score times the depth multiplier; camera, depth bar and blocks follow the hero down.

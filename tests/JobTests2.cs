@@ -92,7 +92,7 @@ public class JobTests2
         Assert.Equal(0, Engine.Exceptions);
     }
 
-    [Fact] // 10: the shop pages between packs, dresses an opened skin, unlocks by video, coins and buy random.
+    [Fact] // 10: the shop pages between packs, dresses an opened skin and marks it (octagon too), unlocks by video, coins and buy random.
     public void Shop()
     {
         Play.Start();
@@ -137,6 +137,11 @@ public class JobTests2
         Play.Do("click BuyRandom", "wait 3", "click BuyRandom", "wait 3");
         Assert.Equal(0, GameSave.GetCoins());
         Assert.Equal(2, new[] { "avtr14", "avtr15", "avtr16" }.Count(GameSave.IfBoughtForId));
+        Play.Do("click ShopClose", "wait 1.5", "click ModeLeft", "wait 1", "click ShopButton", "wait 1");
+        Assert.True(Active("Pack1/avatar_1/Mark"));
+        Play.Do("click ShopRight", "wait 1", "click ShopRight", "wait 1", "click Pack3/avatar_1", "wait 0.5");
+        Assert.Equal("avtr9_oct(Clone)", Hero.m_inst.m_visual.name);
+        Assert.True(Active("Pack3/avatar_1/Mark") && !Active("Pack1/avatar_1/Mark"));
         Assert.Equal(0, Engine.Exceptions);
     }
 
