@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;
@@ -23,12 +24,12 @@ public class ColorParams : MonoBehaviour
 
         XmlNode root = xmlDoc.SelectSingleNode("params");
 
-        // Every attribute is required. A missing or non-numeric value throws, and float.Parse
-        // follows the current culture.
-        m_recolor_depth1 = float.Parse(root.Attributes["recolor_depth1"].Value);
-        m_recolor_depth2 = float.Parse(root.Attributes["recolor_depth2"].Value);
-        m_recolor_time1 = float.Parse(root.Attributes["recolor_process_time1"].Value);
-        m_recolor_time2 = float.Parse(root.Attributes["recolor_process_time2"].Value);
+        // Every attribute is required. A missing or non-numeric value throws; numbers are read with
+        // a decimal point under any culture.
+        m_recolor_depth1 = float.Parse(root.Attributes["recolor_depth1"].Value, CultureInfo.InvariantCulture);
+        m_recolor_depth2 = float.Parse(root.Attributes["recolor_depth2"].Value, CultureInfo.InvariantCulture);
+        m_recolor_time1 = float.Parse(root.Attributes["recolor_process_time1"].Value, CultureInfo.InvariantCulture);
+        m_recolor_time2 = float.Parse(root.Attributes["recolor_process_time2"].Value, CultureInfo.InvariantCulture);
 
         XmlNodeList list = xmlDoc.SelectNodes("params/colors");
         foreach (XmlElement node in list)

@@ -31,10 +31,8 @@ public class DailyMissions : MonoBehaviour
             return 0;
 
         System.DateTime date = System.DateTime.Now;
-        // At 18:00 this is 24 - 18 = 6 hours to midnight, plus 12 = 18 hours, returned as 64800
-        // seconds.
+        // At 18:00 this is 24 - 18 = 6 hours to midnight, returned as 21600 seconds.
         double time_to_next_day = 24 - date.TimeOfDay.TotalHours;
-        time_to_next_day += 12;
         return (long)(time_to_next_day * 60 * 60);
     }
 }

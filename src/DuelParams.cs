@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 using DG.Tweening;
 using UnityEngine;
@@ -28,6 +29,6 @@ public class DuelParams : MonoBehaviour {
 		m_pause_start_count = int.Parse(mg_params.Attributes["pause_start_count"].Value);
 		m_pause_delta = int.Parse(mg_params.Attributes["pause_delta"].Value);
 		// Stored as a percent in XML, so 25 becomes 0.25.
-		m_pause_percent = float.Parse(mg_params.Attributes["pause_percent"].Value) * .01f;
+		m_pause_percent = float.Parse(mg_params.Attributes["pause_percent"].Value, CultureInfo.InvariantCulture) * .01f;
 	}
 }

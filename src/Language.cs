@@ -36,7 +36,7 @@ public class Language : MonoBehaviour
 				json_en = new JSONObject (asset_en.text);
 
 				m_inst = this;
-				string str = "none";
+				string str = PlayerPrefs.GetString("saved_language", "none");
 
 				if (str == "none")
 				{

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -17,7 +18,7 @@ public class XMLStageParams : MonoBehaviour
     {
         XmlNode root = xmlDoc.SelectSingleNode("params/StageParams");
 
-        m_wait_continue_time = float.Parse(root.Attributes["wait_continue_time"].Value);
+        m_wait_continue_time = float.Parse(root.Attributes["wait_continue_time"].Value, CultureInfo.InvariantCulture);
         m_start_moves = int.Parse(root.Attributes["start_moves"].Value);
         m_mode_octagon_price = int.Parse(root.Attributes["mode_octagon_price"].Value);
         m_mode_moves_price = int.Parse(root.Attributes["mode_moves_price"].Value);

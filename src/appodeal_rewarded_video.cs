@@ -50,8 +50,6 @@ public class appodeal_rewarded_video : CallbackExtentionBool, AppodealAds.Unity.
             Helper.trace("rewarded loaded, starting");
             Appodeal.show(Appodeal.REWARDED_VIDEO);
             Helper.trace("start viewing");
-            // b_at_work is released as soon as the video starts playing, not when it ends.
-            b_at_work = false;
         }
         else
         {
@@ -83,6 +81,8 @@ public class appodeal_rewarded_video : CallbackExtentionBool, AppodealAds.Unity.
     {
         Helper.trace("Appodeal. Video closed");
         Analitics.LogEvent("rewarded", "closed");
+        if (finished)
+            b_need_reward = true;
         DeleteNo();
 
     }

@@ -79,11 +79,12 @@ public class gp_base : CallbackExtentionBool
     //------------------------------------------------------------------------
     public static void UpdateRank(int i)
     {
-        // A negative rank is ignored. A board score above the local best raises the local best.
+        // A missing score or a negative rank is ignored. A board score above the local best raises the
+        // local best.
         gp_update_rank.UpdateRank(GetLeaderboardId(i), (object obj) =>
         {
             var score = ((IScore)obj);
-            if (score.rank >= 0)
+            if (score != null && score.rank >= 0)
             {
                 m_ranks[i] = score.rank;
                 m_last_score[i] = (int)score.value;

@@ -22,7 +22,7 @@ public class gp_update_rank : CallbackExtentionObject
             LeaderboardTimeSpan.AllTime, 
             (data) => {
                 IScore ps = data.PlayerScore;
-                Helper.trace("rank/score for: " + leaderboard_id + " is: " + ps.rank + " / " + ps.value);
+                Helper.trace("rank/score for: " + leaderboard_id + " is: " + ps?.rank + " / " + ps?.value);
                 // Passed on as object. gp_base casts it back to IScore.
                 Delete(ps);
             });

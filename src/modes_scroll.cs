@@ -150,7 +150,7 @@ public class modes_scroll : show_hide_message
         }
         else
         {
-            m_scroll_object.transform.DOLocalMoveX(scroll_new_pos.x, 0.5f).SetEase(m_ease);
+            m_scroll_object.transform.DOLocalMoveX(scroll_new_pos.x, time).SetEase(m_ease);
         }
         if (!!m_tab_points)
         {

@@ -66,6 +66,9 @@ public class personal_data_screen : screen_base
 	{
 		if (flag)
 		{
+			// Ignored while the screen slides in or out, as Close is.
+			if (b_pause)				return;
+
 			Appodeal_Init.Init			();
 			PlayerPrefs.SetInt			("personal_data_flag", 1);
 

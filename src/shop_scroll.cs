@@ -119,7 +119,7 @@ public class shop_scroll : MonoBehaviour {
 
         Vector3 new_pos = m_scroll_object.transform.position;
         new_pos.x += delt.x;
-        m_scroll_object.transform.DOMoveX(new_pos.x, 0.5f).SetEase(m_ease);
+        m_scroll_object.transform.DOMoveX(new_pos.x, time).SetEase(m_ease);
         
         m_tab_points.Set(m_current);
         UpdateArrows();

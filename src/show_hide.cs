@@ -57,8 +57,7 @@ public class show_hide : MonoBehaviour {
 			gameObject.transform.DOLocalMove(m_hide_to.localPosition, m_time).SetDelay(m_delay_hide).SetEase(m_hide_ease).OnComplete(()=>{
 			});
 		}
-		// Hided is invoked after m_time alone; m_delay_hide is not added.
-		Invoke("Hided", m_time);
+		Invoke("Hided", m_delay_hide + m_time);
 		show_hide_message msg = gameObject.GetComponent<show_hide_message>();
 		if(msg) msg.Hide();
 	}
@@ -80,7 +79,7 @@ public class show_hide : MonoBehaviour {
 			gameObject.transform.localPosition = m_show_from.localPosition;
 			gameObject.transform.DOLocalMove(m_start_pos, m_time).SetDelay(m_delay_show).SetEase(m_show_ease);
 		}
-		Invoke("Showed", m_time);
+		Invoke("Showed", m_delay_show + m_time);
 		show_hide_message msg = gameObject.GetComponent<show_hide_message>();
 		if(msg) msg.Show();
 	}

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -12,37 +13,37 @@ public class st_figures
 
     public void Init(XmlElement node)
     {
-        height = float.Parse(node.GetAttribute("height"));
-        move_p = float.Parse(node.GetAttribute("move_p"));
+        height = float.Parse(node.GetAttribute("height"), CultureInfo.InvariantCulture);
+        move_p = float.Parse(node.GetAttribute("move_p"), CultureInfo.InvariantCulture);
 
-        float p = float.Parse(node.GetAttribute("simple"));
+        float p = float.Parse(node.GetAttribute("simple"), CultureInfo.InvariantCulture);
         p_types[0] = p;
 
-        p = float.Parse(node.GetAttribute("explosion"));
+        p = float.Parse(node.GetAttribute("explosion"), CultureInfo.InvariantCulture);
         p_types[1] = p;
 
-        p = float.Parse(node.GetAttribute("water"));
+        p = float.Parse(node.GetAttribute("water"), CultureInfo.InvariantCulture);
         p_types[4] = p;
 
-        p = float.Parse(node.GetAttribute("ice"));
+        p = float.Parse(node.GetAttribute("ice"), CultureInfo.InvariantCulture);
         p_types[2] = p;
 
-        p = float.Parse(node.GetAttribute("sand"));
+        p = float.Parse(node.GetAttribute("sand"), CultureInfo.InvariantCulture);
         p_types[3] = p;
 
-        p = float.Parse(node.GetAttribute("hole"));
+        p = float.Parse(node.GetAttribute("hole"), CultureInfo.InvariantCulture);
         p_types[5] = p;
 
-        p = float.Parse(node.GetAttribute("rockets"));
+        p = float.Parse(node.GetAttribute("rockets"), CultureInfo.InvariantCulture);
         p_types[6] = p;
 
-        p = float.Parse(node.GetAttribute("rockets2"));
+        p = float.Parse(node.GetAttribute("rockets2"), CultureInfo.InvariantCulture);
         p_types[7] = p;
 
-        p = float.Parse(node.GetAttribute("teleport"));
+        p = float.Parse(node.GetAttribute("teleport"), CultureInfo.InvariantCulture);
         p_types[8] = p;
 
-        p = float.Parse(node.GetAttribute("coin"));
+        p = float.Parse(node.GetAttribute("coin"), CultureInfo.InvariantCulture);
         p_types[10] = p;
 
         // The total weight, so the weights need not add up to 1.

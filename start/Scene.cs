@@ -2,7 +2,6 @@
 // real components with their fields set. Art and sound are blank placeholders.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using DG.Tweening;
 using UnityEngine;
@@ -19,11 +18,9 @@ public static class Scene
     static GameObject s_hero, s_hero_oct, s_figure_coin, s_figure_move, s_sand, s_water, s_ice, s_rocket, s_teleport, s_score_popup;
     static GameObject[] s_blocks;
 
-    // Settings of the project: culture, physics, the scene builder and the resources it loads.
+    // Settings of the project: physics, the scene builder and the resources it loads.
     public static void Install(string prefsPath)
     {
-        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
-        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Engine.Reset(prefsPath);
         Physics2D.gravity = new Vector2(0, -100);
         // parts are debris: they fall past the pile and the hero, and the loose ones past each other
@@ -308,7 +305,7 @@ public static class Scene
         shop_scroll scroll = panel.AddComponent<shop_scroll>();
         scroll.m_center_point = Go("ShopCenter", panel).transform;
         scroll.m_scroll_object = Go("ShopStrip", panel);
-        scroll.m_speed = 100;
+        scroll.m_speed = 240;
         scroll.m_ease = Ease.OutQuad;
         scroll.m_btn_left = Btn(panel, "ShopLeft", -50, 0);
         scroll.m_btn_right = Btn(panel, "ShopRight", 50, 0);
@@ -510,7 +507,7 @@ public static class Scene
         modes_scroll ms = modesGo.AddComponent<modes_scroll>();
         ms.m_center_point = Go("ModesCenter", modesGo).transform;
         ms.m_scroll_object = Go("ModesStrip", modesGo);
-        ms.m_speed = 100;
+        ms.m_speed = 120;
         ms.m_ease = Ease.OutQuad;
         ms.m_btn_left = Btn(modesGo, "ModeLeft", -45, 0);
         ms.m_btn_right = Btn(modesGo, "ModeRight", 45, 0);

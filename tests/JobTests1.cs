@@ -286,6 +286,13 @@ public class JobTests1
         Play.Do("click DuelMainMenu", "wait 1");
         Assert.NotNull(Play.Obj("Menu"));
         Assert.Null(Play.Obj("Stage"));
+        // The SDK may report the close of a fully watched video before its end: still a reward.
+        bool? watched = null;
+        Play.Do("online");
+        appodeal_rewarded_video.WantShow(ok => watched = ok);
+        Play.Find<appodeal_rewarded_video>().onRewardedVideoClosed(true);
+        Play.Do("wait 1");
+        Assert.True(watched);
         Assert.Equal(0, UnityEngine.Engine.Exceptions);
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -324,25 +325,28 @@ public class JobTests2
         Assert.Null(Play.Find<loose_menu_duel>());
     }
 
-    [Fact] // 18: English texts, and Russian ones when the system language is Russian.
+    [Fact] // 18: English texts, and Russian ones when the system language is Russian (its data read under a Russian culture too).
     public void Languages()
     {
         string lang = Environment.GetEnvironmentVariable("LANG");
+        CultureInfo culture = CultureInfo.CurrentCulture;
         try
         {
             Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
             Play.Start();
             Assert.Equal("tap to play", Text("TapToPlay"));
             Environment.SetEnvironmentVariable("LANG", "ru_RU.UTF-8");
+            CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
             Play.Start();
             Assert.Equal("нажми, чтобы играть", Text("TapToPlay"));
             Play.Do("key Escape", "wait 0.5");
             Assert.Equal("Выйти из игры?", Text("ExitText"));
+            Assert.Equal(0, Engine.Exceptions);
         }
-        finally { Environment.SetEnvironmentVariable("LANG", lang); }
+        finally { Environment.SetEnvironmentVariable("LANG", lang); CultureInfo.CurrentCulture = culture; }
     }
 
-    [Fact] // 19: coins, bests, depth record, mode, skins, consent and missions survive a restart of the program.
+    [Fact] // 19: coins, bests, depth record, mode, skins, consent, missions and language survive a restart of the program.
     public void Saves()
     {
         string file = Path.GetTempFileName();
@@ -356,7 +360,7 @@ public class JobTests2
             Play.Do("wait 2");
             Lose();
             Play.Do("click DuelMainMenu", "wait 1", "click ShopButton", "wait 1", "click ShopRight", "click ShopRight", "wait 1",
-                "click Pack3/avatar_1", "wait 1", "click InfoVideo", "wait 1", "click Pack3/avatar_1", "click ShopClose", "wait 1.5", "click ModeRight", "wait 1");
+                "click Pack3/avatar_1", "wait 1", "click InfoVideo", "wait 1", "click Pack3/avatar_1", "click ShopClose", "wait 1.5", "click ModeRight", "wait 1", "key Alpha1", "wait 1");
             int[] saved = { GameSave.GetCoins(), GameSave.GetParam(GameSave.Params.best), GameSave.GetParam(GameSave.Params.depth), MissionsController.GetProgress(MissionsData.m_missions[2]) };
             Assert.True(saved.All(n => n > 0));
             Engine.Quit();
@@ -366,6 +370,7 @@ public class JobTests2
             Assert.Equal(Stage.GameMode.moves, gui_select_game.m_inst.m_mode);
             Assert.Equal("avtr9", Hero.GetAvatarID());
             Assert.Equal(1f, ShopParams.GetAvatarDta("avtr9").GetPercent());
+            Assert.Equal("Рекорд", Text("BestLabel"));
             Assert.Equal(0, Engine.Exceptions);
         }
         finally { File.Delete(file); }

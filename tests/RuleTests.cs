@@ -330,7 +330,8 @@ public class RuleTests
         Assert.Equal(DuelController.DuelState.ended, dc.m_state);
     }
 
-    // The daily counter rises once per day number; the time to the next reward is 0 until then.
+    // The daily counter rises once per day number; the time to the next reward is 0 until then, then
+    // the time to midnight.
     [Fact]
     public void DailyOncePerDay()
     {
@@ -340,7 +341,8 @@ public class RuleTests
         DailyMissions.TryIncrease();
         DailyMissions.TryIncrease();
         Assert.Equal(daily + 1, GameSave.GetParam(P.daily));
-        Assert.InRange(DailyMissions.GetTimeToNextReward(), 12 * 3600, 36 * 3600);
+        long midnight = (long)(System.DateTime.Today.AddDays(1) - System.DateTime.Now).TotalSeconds;
+        Assert.InRange(DailyMissions.GetTimeToNextReward(), midnight - 2, midnight + 2);
         PlayerPrefs.SetInt("daily_day", System.DateTime.Now.Day % 28 + 1);
         DailyMissions.TryIncrease();
         Assert.Equal(daily + 2, GameSave.GetParam(P.daily));
