@@ -10,7 +10,7 @@ public class RuleTests
 {
     static readonly string[] s_weights = { "simple", "explosion", "ice", "sand", "water", "hole", "rockets", "rockets2", "teleport", "coin" };
 
-    static string Figs(float height, float move_p, string w) => "<figures height='" + height + "' move_p='" + move_p + "' "
+    static string Figs(float height, float move_p, string w) => "<figures height='" + height + "' move_p='" + move_p.ToString(System.Globalization.CultureInfo.InvariantCulture) + "' "
         + string.Join(" ", s_weights.Zip(w.Split(' '), (n, v) => n + "='" + v + "'")) + "/>";
 
     static XmlElement Xml(string s)
