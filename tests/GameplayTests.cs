@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using Type = Figure_Base.FigureType;
 
-public class JobTests1
+public class GameplayTests
 {
     static string Text(string name) => Play.Obj(name).GetComponent<Text>().text;
     static bool Shown(string name) => Play.Obj(name) is GameObject g && g.transform.localPosition.y > -1000;
@@ -23,7 +23,7 @@ public class JobTests1
         }
     }
 
-    // Job 1: the consent screen on a first run (No explains and keeps it, Yes starts the services); a later run skips it.
+    // The consent screen on a first run (No explains and keeps it, Yes starts the services); a later run skips it.
     [Fact]
     public void StartAndConsent()
     {
@@ -52,7 +52,7 @@ public class JobTests1
         Assert.Equal(0, UnityEngine.Engine.Exceptions);
     }
 
-    // Job 2: arrows and drags pick the mode, which is saved; locked modes show their price; buying takes coins or shows the counter; Play after a drag plays.
+    // Arrows and drags pick the mode, which is saved; locked modes show their price; buying takes coins or shows the counter; Play after a drag plays.
     [Fact]
     public void ChooseMode()
     {
@@ -81,7 +81,7 @@ public class JobTests1
         Assert.Null(Play.Obj("Menu"));
     }
 
-    // Job 3: Play opens the HUD and the scripted first pile; taps score times the depth multiplier; camera, depth bar and blocks follow the hero down.
+    // Play opens the HUD and the scripted first pile; taps score times the depth multiplier; camera, depth bar and blocks follow the hero down.
     [Fact]
     public void PlayRound()
     {
@@ -113,7 +113,7 @@ public class JobTests1
         Assert.Equal(0, UnityEngine.Engine.Exceptions);
     }
 
-    // Job 4: explosive pushes and shakes; ice freezes its neighbours, a frozen bomb does not blow, and frozen ones thaw away.
+    // Explosive pushes and shakes; ice freezes its neighbours, a frozen bomb does not blow, and frozen ones thaw away.
     [Fact]
     public void BombAndIce()
     {
@@ -143,7 +143,7 @@ public class JobTests1
         Assert.Equal(0, UnityEngine.Engine.Exceptions);
     }
 
-    // Job 4: a hole swallows its neighbours; a coin flies in and adds a coin; a rocket destroys the opponent's top figure; five quick removals show a combo.
+    // A hole swallows its neighbours; a coin flies in and adds a coin; a rocket destroys the opponent's top figure; five quick removals show a combo.
     [Fact]
     public void HoleCoinRocketCombo()
     {
@@ -180,7 +180,7 @@ public class JobTests1
         Assert.Contains(Play.Obj("MessageContainer").GetComponentInChildren<Text>().text, Enumerable.Range(1, 5).Select(i => Language.GetString("sCombo" + i)));
     }
 
-    // Job 5: in moves mode a removal costs a move, move and frozen figures cost none, and at zero the round is lost.
+    // In moves mode a removal costs a move, move and frozen figures cost none, and at zero the round is lost.
     [Fact]
     public void MovesMode()
     {
@@ -211,7 +211,7 @@ public class JobTests1
         Assert.NotNull(Play.Obj("ContinueScreen(Clone)"));
     }
 
-    // Job 6: the opponent removes a figure every 0.8-1.3 s and scores; at its target its tower collapses; passing the target shows "duel win".
+    // The opponent removes a figure every 0.8-1.3 s and scores; at its target its tower collapses; passing the target shows "duel win".
     [Fact]
     public void Duel()
     {
@@ -246,7 +246,7 @@ public class JobTests1
         Assert.Equal(Language.GetString("sDuelWin"), Play.Obj("MessageContainer").GetComponentInChildren<Text>().text);
     }
 
-    // Job 7: a fall offers one continue online; the video respawns; then the result screen, restart into a new round, and main menu.
+    // A fall offers one continue online; the video respawns; then the result screen, restart into a new round, and main menu.
     [Fact]
     public void Losing()
     {

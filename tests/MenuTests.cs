@@ -7,7 +7,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-public class JobTests2
+public class MenuTests
 {
     static string PathOf(Transform t) => t.parent ? PathOf(t.parent) + "/" + t.name : t.name;
 
@@ -38,7 +38,7 @@ public class JobTests2
         Lose();
     }
 
-    [Fact] // 8: the pause button or Escape mid-round returns to the menu with the stage reset.
+    [Fact] // The pause button or Escape mid-round returns to the menu with the stage reset.
     public void Pause()
     {
         Play.Start();
@@ -58,7 +58,7 @@ public class JobTests2
         Assert.Equal(0, Engine.Exceptions);
     }
 
-    [Fact] // 9: Escape closes either shop and the result screen, not a continue offer, pauses a round, opens the exit screen, quits.
+    [Fact] // Escape closes either shop and the result screen, not a continue offer, pauses a round, opens the exit screen, quits.
     public void BackKey()
     {
         Play.Start();
@@ -93,7 +93,7 @@ public class JobTests2
         Assert.Equal(0, Engine.Exceptions);
     }
 
-    [Fact] // 10: the shop pages between packs, dresses an opened skin and marks it (octagon too), unlocks by video, coins and buy random.
+    [Fact] // The shop pages between packs, dresses an opened skin and marks it (octagon too), unlocks by video, coins and buy random.
     public void Shop()
     {
         Play.Start();
@@ -146,7 +146,7 @@ public class JobTests2
         Assert.Equal(0, Engine.Exceptions);
     }
 
-    [Fact] // 10: a skin unlocked by play slides in the new-skin notice and marks the shop button.
+    [Fact] // A skin unlocked by play slides in the new-skin notice and marks the shop button.
     public void NewSkinNotice()
     {
         Play.Start();
@@ -168,7 +168,7 @@ public class JobTests2
         return f;
     }
 
-    [Fact] // 11: missions count within a round; two bombs finish one: it pays, shows before the result (and on pause), then leaves the list.
+    [Fact] // Missions count within a round; two bombs finish one: it pays, shows before the result (and on pause), then leaves the list.
     public void Missions()
     {
         Play.Start();
@@ -201,7 +201,7 @@ public class JobTests2
         Assert.Equal(0, Engine.Exceptions);
     }
 
-    [Fact] // 12: the leaderboard button checks the network, signs in, shows the mode's board; records go up; rank shows.
+    [Fact] // The leaderboard button checks the network, signs in, shows the mode's board; records go up; rank shows.
     public void Leaderboard()
     {
         Play.Start();
@@ -221,7 +221,7 @@ public class JobTests2
         Assert.Equal(0, Engine.Exceptions);
     }
 
-    [Fact] // 13: unpaid the no-ads button stays; paid, ads are off, the button hides and a due interstitial is skipped.
+    [Fact] // Unpaid the no-ads button stays; paid, ads are off, the button hides and a due interstitial is skipped.
     public void NoAds()
     {
         Play.Start();
@@ -241,7 +241,7 @@ public class JobTests2
         Assert.Equal(0, Engine.Exceptions);
     }
 
-    [Fact] // 14: the music button mutes music and sounds, restores them, and the choice survives a restart.
+    [Fact] // The music button mutes music and sounds, restores them, and the choice survives a restart.
     public void Sound()
     {
         string file = Path.GetTempFileName();
@@ -262,7 +262,7 @@ public class JobTests2
         finally { File.Delete(file); }
     }
 
-    [Fact] // 15: after five counted restarts only a new record online shows rate-me; No resets the counter (set to 5 again), OK opens the store once.
+    [Fact] // After five counted restarts only a new record online shows rate-me; No resets the counter (set to 5 again), OK opens the store once.
     public void RateMe()
     {
         Play.Start();
@@ -286,7 +286,7 @@ public class JobTests2
         Assert.Equal(0, Engine.Exceptions);
     }
 
-    [Fact] // 16: on the menu (not in a round) Space toggles store mode, 1 and 2 switch the language, R wipes the save; each restarts.
+    [Fact] // On the menu (not in a round) Space toggles store mode, 1 and 2 switch the language, R wipes the save; each restarts.
     public void MenuKeys()
     {
         Play.Start();
@@ -310,7 +310,7 @@ public class JobTests2
         Assert.Equal(0, Engine.Exceptions);
     }
 
-    [Fact] // 17: with strict mode off a fall respawns the hero at once instead of losing.
+    [Fact] // With strict mode off a fall respawns the hero at once instead of losing.
     public void StrictModeOff()
     {
         Play.Start();
@@ -325,7 +325,7 @@ public class JobTests2
         Assert.Null(Play.Find<loose_menu_duel>());
     }
 
-    [Fact] // 18: English texts, and Russian ones when the system language is Russian (its data read under a Russian culture too).
+    [Fact] // English texts, and Russian ones when the system language is Russian (its data read under a Russian culture too).
     public void Languages()
     {
         string lang = Environment.GetEnvironmentVariable("LANG");
@@ -346,7 +346,7 @@ public class JobTests2
         finally { Environment.SetEnvironmentVariable("LANG", lang); CultureInfo.CurrentCulture = culture; }
     }
 
-    [Fact] // 19: coins, bests, depth record, mode, skins, consent, missions and language survive a restart of the program.
+    [Fact] // Coins, bests, depth record, mode, skins, consent, missions and language survive a restart of the program.
     public void Saves()
     {
         string file = Path.GetTempFileName();
@@ -376,7 +376,7 @@ public class JobTests2
         finally { File.Delete(file); }
     }
 
-    [Fact] // 20: the policy button opens the policy page.
+    [Fact] // The policy button opens the policy page.
     public void PolicyLink()
     {
         Play.Start();
@@ -384,7 +384,7 @@ public class JobTests2
         Assert.Contains("OpenURL: https://privacy.example/privacy-policy", Play.Log);
     }
 
-    [Fact] // 21: loose_menu.CreateLoose and CreateWin open the plain screens for a caller; Escape or the menu button close them.
+    [Fact] // loose_menu.CreateLoose and CreateWin open the plain screens for a caller; Escape or the menu button close them.
     public void PlainLoseAndWin()
     {
         Play.Start();
