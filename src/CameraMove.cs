@@ -20,8 +20,8 @@ public class CameraMove : MonoBehaviour {
 	private Vector3 m_current_pos;
 	private Vector3 m_target_pos;
 
-	private float m_bum_timer1;
-	private float m_bum_timer2;
+	private float m_bum_timer;
+	private float m_bum_time;
 	private float m_bum_force_x;
 	private float m_bum_force_y;
 
@@ -38,13 +38,13 @@ public class CameraMove : MonoBehaviour {
 	}
 	//-------------------------------------------
 	void Update () {
-		if (m_bum_timer1 > 0) {
-			m_bum_timer1 -= Time.deltaTime;
-			if (m_bum_timer1 < 0)
-				m_bum_timer1 = 0;
+		if (m_bum_timer > 0) {
+			m_bum_timer -= Time.deltaTime;
+			if (m_bum_timer < 0)
+				m_bum_timer = 0;
 			// The shake amplitude falls linearly with the time left, down to 0 at the end.
-			var fx = Mathf.Lerp(0, m_bum_force_x, m_bum_timer1 / m_bum_timer2);
-			var fy = Mathf.Lerp(0, m_bum_force_y, m_bum_timer1 / m_bum_timer2);
+			var fx = Mathf.Lerp(0, m_bum_force_x, m_bum_timer / m_bum_time);
+			var fy = Mathf.Lerp(0, m_bum_force_y, m_bum_timer / m_bum_time);
 			transform.position = m_target_pos + new Vector3(Random.Range(-fx, fx), Random.Range(-fy, fy), 0);
 		}
 	}
@@ -52,8 +52,8 @@ public class CameraMove : MonoBehaviour {
 	public void Bum(float time, float force_x, float force_y) {
 		if (Stage.b_pause)
 			return;
-		m_bum_timer2 = time;
-		m_bum_timer1 = time;
+		m_bum_time = time;
+		m_bum_timer = time;
 		m_bum_force_x = force_x;
 		m_bum_force_y = force_y;
 	}
@@ -61,7 +61,7 @@ public class CameraMove : MonoBehaviour {
 	public void HeroIsStable(Vector3 position) {
 		// Ignored while shaking, because Update writes the position every frame and a tween would
 		// fight it.
-		if (m_bum_timer1 > 0)
+		if (m_bum_timer > 0)
 			return;
 		float y = position.y + m_dy;
 		// Small changes are skipped so the camera does not twitch with the hero.

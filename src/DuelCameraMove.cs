@@ -16,8 +16,8 @@ public class DuelCameraMove : MonoBehaviour {
 	private Vector3 m_target_pos;
 	private Vector3 m_camera_ppos;
 
-	private float m_bum_timer1;
-	private float m_bum_timer2;
+	private float m_bum_timer;
+	private float m_bum_time;
 	private float m_bum_force_x;
 	private float m_bum_force_y;
 
@@ -34,23 +34,23 @@ public class DuelCameraMove : MonoBehaviour {
 	}
 
 	void Update () {
-		if (m_bum_timer1 > 0) {
-			m_bum_timer1 -= Time.deltaTime;
-			if (m_bum_timer1 < 0) {
-				m_bum_timer1 = 0;
+		if (m_bum_timer > 0) {
+			m_bum_timer -= Time.deltaTime;
+			if (m_bum_timer < 0) {
+				m_bum_timer = 0;
 				transform.position = m_target_pos;
 			}
-			var dv = GetBumDV2();
+			var dv = GetBumOffset();
 			transform.position = m_target_pos + dv;
 		}
 	}
 
-	private Vector3 GetBumDV2() {
+	private Vector3 GetBumOffset() {
 		// Shake amplitude falls linearly with time left. For time 0.2 and force 5, after 0.1 s
 		// offsets are within ±2.5.
-		var fx = Mathf.Lerp(0, m_bum_force_x, m_bum_timer1 / m_bum_timer2);
-		var fy = Mathf.Lerp(0, m_bum_force_y, m_bum_timer1 / m_bum_timer2);
-		Vector3 dv = new Vector2();
+		var fx = Mathf.Lerp(0, m_bum_force_x, m_bum_timer / m_bum_time);
+		var fy = Mathf.Lerp(0, m_bum_force_y, m_bum_timer / m_bum_time);
+		Vector3 dv = new Vector3();
 		dv.x = Random.Range(-fx, fx);
 		dv.y = Random.Range(-fy, fy);
 		dv.z = 0;
@@ -60,8 +60,8 @@ public class DuelCameraMove : MonoBehaviour {
 	public void Bum(float time, float force_x, float force_y) {
 		if (Stage.b_pause)
 			return;
-		m_bum_timer2 = time;
-		m_bum_timer1 = time;
+		m_bum_time = time;
+		m_bum_timer = time;
 		m_bum_force_x = force_x;
 		m_bum_force_y = force_y;
 	}
@@ -69,7 +69,7 @@ public class DuelCameraMove : MonoBehaviour {
 	public void NewTopY(float y) {
 		// Ignored while shaking, because Update writes the position every frame and a tween would
 		// fight it.
-		if (m_bum_timer1 > 0)
+		if (m_bum_timer > 0)
 			return;
 		m_target_pos.y = y + m_dy;
 		var dy = Mathf.Abs(m_target_pos.y - m_current_pos.y);

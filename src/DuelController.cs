@@ -79,14 +79,14 @@ public class DuelController : MonoBehaviour {
 
 	void DeleteNext() {
 		// The unity bool test below also rejects a top figure that has already been destroyed.
-		DuelFigure go = DuelFigure.m_top_figure;
-		if (go) {
+		DuelFigure top = DuelFigure.m_top_figure;
+		if (top) {
 			// The opponent removes the highest figure through the same path as a player tap.
-			go.Touch(go.transform.position);
-			if (go.m_type == Figure.FigureType.rocket) {
+			top.Touch(top.transform.position);
+			if (top.m_type == Figure.FigureType.rocket) {
 				m_gui_object.ShowAttack(2);
 			} else
-			if (go.m_type == Figure.FigureType.rocket2) {
+			if (top.m_type == Figure.FigureType.rocket2) {
 				m_gui_object.ShowAttack(2);
 			}
 		}

@@ -11,10 +11,7 @@ public class DuelFigure : Figure_Base {
 	}
 
 	public override void SelectType () {
-		Figure.FigureType type = Figure.FigureType.none;
-
-		st_figures figs = GamePartsData.GetCurrent();
-		type = figs.GetRandomType();
+		Figure.FigureType type = GamePartsData.GetCurrent().GetRandomType();
 
 		if (IfCanHaveType(type)) {
 			if (Stage.b_first_play)
@@ -79,7 +76,7 @@ public class DuelFigure : Figure_Base {
 			CreateWater();
 		} else
 		if (m_type == FigureType.ice) {
-			FreezeExplosion((Vector2)col.bounds.center, StageParams.m_inst.m_ice_r, StageParams.m_inst.m_ice_freeze_time);
+			FreezeExplosion(col.bounds.center, StageParams.m_inst.m_ice_r, StageParams.m_inst.m_ice_freeze_time);
 			CreateIceParts();
 		} else
 		if (m_type == FigureType.hole) {
@@ -114,13 +111,13 @@ public class DuelFigure : Figure_Base {
 	}
 
 	public static void CalculateTop() {
-		var ss = FindObjectsOfType<DuelFigure>();
+		var figures = FindObjectsOfType<DuelFigure>();
 		// Sorted ascending by y, so the last element is the highest. With no figures the previous
 		// top is kept.
-		var sss = ss.OrderBy(go => go.transform.position.y).ToArray();
-		if (sss.Length > 0) {
-			m_top_y = sss[sss.Length - 1].transform.position.y;
-			m_top_figure = sss[sss.Length - 1];
+		var sorted = figures.OrderBy(f => f.transform.position.y).ToArray();
+		if (sorted.Length > 0) {
+			m_top_y = sorted[sorted.Length - 1].transform.position.y;
+			m_top_figure = sorted[sorted.Length - 1];
 		}
 	}
 

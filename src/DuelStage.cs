@@ -37,8 +37,7 @@ public class DuelStage : MonoBehaviour {
 	void Start () {
 		m_controller = GetComponent<DuelController>();
 
-		var figure = m_table.GetComponent<BoxCollider2D>();
-		m_table_height = figure.bounds.size.y;
+		m_table_height = m_table.GetComponent<BoxCollider2D>().bounds.size.y;
 		m_start_table_pos = m_table.transform.position;
 
 		ReplaceTrashContainer();
@@ -113,26 +112,24 @@ public class DuelStage : MonoBehaviour {
 	}
 
 	public void InsertNewBlock() {
-		GameObject go = null;
-		int i = Random.Range(0, Stage.m_inst.m_block_prefabs.Length);
-		go = Stage.m_inst.m_block_prefabs[i];
+		GameObject prefab = Stage.m_inst.m_block_prefabs[Random.Range(0, Stage.m_inst.m_block_prefabs.Length)];
 
 		// Parented to the trash container, so replay cleanup removes it.
-		var o = Instantiate (go, m_trash_container.transform);
-		o.SetActive(true);
+		var block = Instantiate (prefab, m_trash_container.transform);
+		block.SetActive(true);
 		// Reset to the prefab position so the collider bounds below are measured from a known
 		// place.
-		o.transform.position = go.transform.position;
+		block.transform.position = prefab.transform.position;
 
-		var polys = o.GetComponentsInChildren<PolygonCollider2D>();
+		var polys = block.GetComponentsInChildren<PolygonCollider2D>();
 		float dy_min = 10000;
 		float dy_max = -10000;
-		for (int i2 = 0; i2 < polys.Length; i2++) {
-			if (dy_min > polys[i2].bounds.min.y) {
-				dy_min = polys[i2].bounds.min.y;
+		for (int i = 0; i < polys.Length; i++) {
+			if (dy_min > polys[i].bounds.min.y) {
+				dy_min = polys[i].bounds.min.y;
 			}
-			if (dy_max < polys[i2].bounds.max.y) {
-				dy_max = polys[i2].bounds.max.y;
+			if (dy_max < polys[i].bounds.max.y) {
+				dy_max = polys[i].bounds.max.y;
 			}
 		}
 		// Block height, spanning all its polygon colliders.
@@ -144,33 +141,33 @@ public class DuelStage : MonoBehaviour {
 			m_table.transform.position = pos;
 		}
 
-		var pos2 = o.transform.position;
+		var block_pos = block.transform.position;
 		var middle = m_table.transform.position.y + dy / 2;
-		var dd = middle - (dy_min + (dy_max - dy_min) / 2);
+		var offset_y = middle - (dy_min + (dy_max - dy_min) / 2);
 		// The block bottom lands on the table top, filling the gap exactly. Table at 0 with height
 		// 2 and a block 3 tall: the table moves to -3 and the block spans -2..1.
-		pos2.y += dd + m_table_height/2;
-		pos2.x += m_table.transform.position.x;
-		o.transform.position = pos2;
+		block_pos.y += offset_y + m_table_height/2;
+		block_pos.x += m_table.transform.position.x;
+		block.transform.position = block_pos;
 
 		{
-			var figures = o.GetComponentsInChildren<Figure>();
-			for (int i3 = 0; i3 < figures.Length; i3++) {
-				var go2 = figures[i3].gameObject;
+			var figures = block.GetComponentsInChildren<Figure>();
+			for (int i = 0; i < figures.Length; i++) {
+				var figure_go = figures[i].gameObject;
 				// Swap to duel behaviour so scoring and opponent logic apply. Destroy takes effect
 				// at the end of the frame.
-				Destroy(figures[i3]);
-				go2.AddComponent<DuelFigure>();
+				Destroy(figures[i]);
+				figure_go.AddComponent<DuelFigure>();
 			}
 		}
 
 		{
 			// Include inactive children so hidden sprites also follow the stage colour.
-			var go2s = o.GetComponentsInChildren<StageColor>(true);
-			for (int i3 = 0; i3 < go2s.Length; i3++) {
-				var go2 = go2s[i3].gameObject;
-				Destroy(go2s[i3]);
-				go2.AddComponent<DuelStageColor>();
+			var stage_colors = block.GetComponentsInChildren<StageColor>(true);
+			for (int i = 0; i < stage_colors.Length; i++) {
+				var color_go = stage_colors[i].gameObject;
+				Destroy(stage_colors[i]);
+				color_go.AddComponent<DuelStageColor>();
 			}
 		}
 	}
@@ -194,16 +191,16 @@ public class DuelStage : MonoBehaviour {
 
 	public void DestroyTower() {
 		m_table.SetActive(false);
-		var vvv = m_trash_container.GetComponentsInChildren<DuelFigure>();
-		var rf = 500f;
-		var y = 500f;
-		foreach (var v in vvv) {
-			var rb = v.GetComponent<Rigidbody2D>();
+		var figures = m_trash_container.GetComponentsInChildren<DuelFigure>();
+		var force_x = 500f;
+		var force_y = 500f;
+		foreach (var figure in figures) {
+			var rb = figure.GetComponent<Rigidbody2D>();
 			if (rb) {
-				var fff = new Vector2(Random.Range(-rf, rf), Random.Range(-y, y));
+				var impulse = new Vector2(Random.Range(-force_x, force_x), Random.Range(-force_y, force_y));
 				// Impulse is scaled by mass so light and heavy pieces fly at similar speeds.
-				fff *= rb.mass;
-				rb.AddForce(fff, ForceMode2D.Impulse);
+				impulse *= rb.mass;
+				rb.AddForce(impulse, ForceMode2D.Impulse);
 				rb.AddTorque(Random.Range(-100, 100));
 				rb.drag = .1f;
 			}

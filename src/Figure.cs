@@ -56,8 +56,7 @@ public class Figure : Figure_Base
 
 		if (type == FigureType.none)
 		{
-			st_figures dta = GamePartsData.GetCurrent();
-			type = dta.GetRandomType();
+			type = GamePartsData.GetCurrent().GetRandomType();
 		}
 		
 
@@ -97,8 +96,7 @@ public class Figure : Figure_Base
             float k = Mathf.Abs(Stage.m_inst.m_table.transform.position.y - m_top_y);
             float p = y / k;
 
-            float d = (int)Mathf.Lerp(20.5f, 0.5f, p) + 1;
-            this.col.density = d;
+            this.col.density = (int)Mathf.Lerp(20.5f, 0.5f, p) + 1;
         }
 
         // Only figures that fall out this way count toward the drop_figures mission.
@@ -119,7 +117,7 @@ public class Figure : Figure_Base
         }
 
         // The explosion is centred on the touch point in world space, not on the figure's centre.
-        Vector3 mp = Camera.main.ScreenToWorldPoint(point);
+        Vector3 world_point = Camera.main.ScreenToWorldPoint(point);
 
         WakeUp();
 		
@@ -165,7 +163,7 @@ public class Figure : Figure_Base
 
             CameraMove.m_inst.Bum(0.2f, 5, 5);
 
-            CreateExplosion(mp, StageParams.m_inst.m_explosion_r, StageParams.m_inst.m_explosion_force);
+            CreateExplosion(world_point, StageParams.m_inst.m_explosion_r, StageParams.m_inst.m_explosion_force);
         }
         else if (m_type == FigureType.water)
         {

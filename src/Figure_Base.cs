@@ -122,9 +122,7 @@ public class Figure_Base : MonoBehaviour
 	{
         FigureType type = FigureType.none;
 
-        st_figures dta = GamePartsData.GetCurrent();
-
-        type = dta.GetRandomType();
+        type = GamePartsData.GetCurrent().GetRandomType();
         
 
         if (IfCanHaveType(type))
@@ -144,8 +142,7 @@ public class Figure_Base : MonoBehaviour
 
     public bool IfCanHaveType(FigureType type)
     {
-        GameObject objt = GetTexture(type);
-        if (objt)
+        if (GetTexture(type))
         {
             return true;
         }
@@ -224,7 +221,7 @@ public class Figure_Base : MonoBehaviour
         float dx = 1.28f;
         float dy = 1.28f;
 
-        GameObject deb = StagePrefabs.m_inst.m_sand_part;
+        GameObject part_prefab = StagePrefabs.m_inst.m_sand_part;
 
         int ax = (int)(col.bounds.size.x / dx);
         int ay = (int)(col.bounds.size.y / dy);
@@ -239,7 +236,7 @@ public class Figure_Base : MonoBehaviour
                 v = st + new Vector2(i * dx, j * dy);
                 if (col.OverlapPoint(v))
                 {
-                    GameObject obj = Instantiate(deb, Stage.m_inst.m_trash_container.transform) as GameObject;
+                    GameObject obj = Instantiate(part_prefab, Stage.m_inst.m_trash_container.transform);
                     obj.transform.position = v;
                     if (UnityEngine.Random.value < StageParams.m_inst.m_sand_non_collision_percent)
                     {
@@ -261,7 +258,7 @@ public class Figure_Base : MonoBehaviour
         // The coarser 2.56 grid gives about a quarter as many parts as sand for the same shape.
         float dx = 2.56f;
         float dy = 2.56f;
-        GameObject deb = StagePrefabs.m_inst.m_water_part;
+        GameObject part_prefab = StagePrefabs.m_inst.m_water_part;
 
         int ax = (int)(col.bounds.size.x / dx);
         int ay = (int)(col.bounds.size.y / dy);
@@ -277,7 +274,7 @@ public class Figure_Base : MonoBehaviour
                 v = st + new Vector2(i * dx, j * dy);
                 if (col.OverlapPoint(v))
                 {
-                    GameObject obj = Instantiate(deb, Stage.m_inst.m_trash_container.transform) as GameObject;
+                    GameObject obj = Instantiate(part_prefab, Stage.m_inst.m_trash_container.transform);
                     obj.transform.position = v;
                     if (UnityEngine.Random.value < StageParams.m_inst.m_water_non_collision_percent)
                     {
@@ -314,7 +311,7 @@ public class Figure_Base : MonoBehaviour
         float dx = 1.28f;
         float dy = 1.28f;
 
-        GameObject deb = StagePrefabs.m_inst.m_ice_part;
+        GameObject part_prefab = StagePrefabs.m_inst.m_ice_part;
 
         int ax = (int)(col.bounds.size.x / dx);
         int ay = (int)(col.bounds.size.y / dy);
@@ -329,7 +326,7 @@ public class Figure_Base : MonoBehaviour
                 v = st + new Vector2(i * dx, j * dy);
                 if (col.OverlapPoint(v))
                 {
-                    GameObject obj = Instantiate(deb, Stage.m_inst.m_trash_container.transform) as GameObject;
+                    GameObject obj = Instantiate(part_prefab, Stage.m_inst.m_trash_container.transform);
                     obj.transform.position = v;
 
                     float sc = obj.transform.localScale.x * UnityEngine.Random.Range(0.6f, 1.0f);
@@ -362,15 +359,15 @@ public class Figure_Base : MonoBehaviour
                     continue;
                 }
 
-				PolygonCollider2D polygons = (PolygonCollider2D)c;
+				PolygonCollider2D polygon = (PolygonCollider2D)c;
 
 				// The force is split across vertices and scaled by mass. For example, power 100, 4
 				// points and mass 2 give 50 per vertex before falloff.
-				float force = power / polygons.points.Length * c.attachedRigidbody.mass;
+				float force = power / polygon.points.Length * c.attachedRigidbody.mass;
 
-				for (int i = 0; i < polygons.points.Length; i++)
+				for (int i = 0; i < polygon.points.Length; i++)
                 {
-					Vector2 polygon_point = polygons.transform.TransformPoint(polygons.points[i]);
+					Vector2 polygon_point = polygon.transform.TransformPoint(polygon.points[i]);
 					v = polygon_point - position;
 					if (v.magnitude > radius)
                     {
@@ -452,7 +449,7 @@ public class Figure_Base : MonoBehaviour
 
         for (int i = 0; i < num; i++) 
         {
-            GameObject go = Instantiate(StagePrefabs.m_inst.m_rocket, Stage.m_inst.m_trash_container.transform) as GameObject;
+            GameObject go = Instantiate(StagePrefabs.m_inst.m_rocket, Stage.m_inst.m_trash_container.transform);
             // z of -4 places the rocket in front of the shape.
             go.transform.position = transform.position + new Vector3(0, 0, -4);
             go.GetComponent<Rocket>().Init<T>(this);

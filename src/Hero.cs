@@ -78,8 +78,7 @@ public class Hero : MonoBehaviour
     {
         // Uses the first contact only. Sparks appear above speed 10, and the count grows to 30 at
         // speed 100 or more, e.g. speed 50 gives 15.
-        Vector2 v = collision.contacts[0].relativeVelocity;
-        float speed = v.magnitude;
+        float speed = collision.contacts[0].relativeVelocity.magnitude;
         Vector2 p = collision.contacts[0].point;
         int n = (int)(Mathf.Clamp01(speed / 100) * 30);
         if (speed > 10.0f)
@@ -102,7 +101,7 @@ public class Hero : MonoBehaviour
         EnableParticles(true);
     }
 
-    void Disable2()
+    void MoveToMenuPoint()
     {
         Vector3 v = gui_menu.m_inst.m_hero_point.position;
         v.z = transform.position.z;
@@ -193,7 +192,7 @@ public class Hero : MonoBehaviour
             Vector3 prev_pos = m_visual.transform.position;
             Vector3 prev_scale = m_visual.transform.localScale;
             Destroy(m_visual);
-            GameObject visual = Instantiate(prefab as GameObject, prev_pos, new Quaternion()) as GameObject;
+            GameObject visual = Instantiate(prefab as GameObject, prev_pos, new Quaternion());
             visual.transform.SetParent(transform);
             visual.transform.localScale = prev_scale;
             m_visual = visual;

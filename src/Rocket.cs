@@ -44,7 +44,7 @@ public class Rocket : MonoBehaviour
         b_hero = owner is Figure;
         m_rot_speed = Random.Range( -m_rotation_speed, m_rotation_speed );
 
-        foreach( T figure in Object.FindObjectsOfType<T>().OrderByDescending( tr<T> ) )
+        foreach( T figure in Object.FindObjectsOfType<T>().OrderByDescending( GetY<T> ) )
         {
             if( figure != owner && figure.IfActive() && !figure.IfTargeted() )
             {
@@ -173,8 +173,8 @@ public class Rocket : MonoBehaviour
         }
     }
 
-    static float tr <T>( T go ) where T : Figure_Base 
+    static float GetY <T>( T figure ) where T : Figure_Base 
     {
-        return go.transform.position.y;    
+        return figure.transform.position.y;    
     }
 }

@@ -106,13 +106,11 @@ public class Stage : MonoBehaviour
         if (Stage.b_pause)
             return;
 
-        string str;
         if(!b_duelwinned && DuelController.m_inst.m_state == DuelController.DuelState.ended &&
             m_score > DuelController.m_inst.GetTargetScore())
         {
             b_duelwinned = true;
-            str = Language.GetString("sDuelWin");
-            gui_short_message.Show(str);
+            gui_short_message.Show(Language.GetString("sDuelWin"));
         }
 
         //если table ниже секции, то добавляем блок
@@ -229,12 +227,12 @@ public class Stage : MonoBehaviour
         }
         
         //создали клон объекта блока
-        GameObject obj = Instantiate(prefab, m_trash_container.transform);
-        obj.SetActive(true);
-        obj.transform.position = prefab.transform.position;
+        GameObject block = Instantiate(prefab, m_trash_container.transform);
+        block.SetActive(true);
+        block.transform.position = prefab.transform.position;
 
         //вычислили его высоту
-        PolygonCollider2D[] colliders = obj.GetComponentsInChildren<PolygonCollider2D>();
+        PolygonCollider2D[] colliders = block.GetComponentsInChildren<PolygonCollider2D>();
         float min_line = 10000f, max_line = -10000f;
         for (int i = 0; i < colliders.Length; i++)
         {
@@ -243,20 +241,17 @@ public class Stage : MonoBehaviour
         }
         float block_height = max_line - min_line;
 
-        //узнали добавочную высоту стола
-        float dtable = block_height;
-
         //сдвинули стол на расчитанное высоту
         Vector3 table_pos = m_table.transform.position;
-        table_pos.y -= dtable;
+        table_pos.y -= block_height;
         m_table.transform.position = table_pos;
 
         //позиция нового блока на столе
-        Vector3 pos = obj.transform.position;
-        float center = m_table.transform.position.y + dtable / 2f; //позиция центра таблицы
+        Vector3 pos = block.transform.position;
+        float center = m_table.transform.position.y + block_height / 2f; //позиция центра таблицы
         float shift = center - (min_line + (max_line - min_line) / 2f); //позиция центра нового блока
         pos.y += shift + m_table_height / 2f; //новая позиция блока
-        obj.transform.position = pos;
+        block.transform.position = pos;
     }
 
 
@@ -369,7 +364,7 @@ public class Stage : MonoBehaviour
 
         m_resurrects_num += 1;
 
-        m_moves = (int)XMLStageParams.m_start_moves; //восстановить ходы
+        m_moves = XMLStageParams.m_start_moves; //восстановить ходы
     }
 
     //**************ФИГУРЫ ИНТЕРАКЦИЯ*************
@@ -417,7 +412,7 @@ public class Stage : MonoBehaviour
 
         //перемещаем table в начальные позиции
         m_table.transform.position = m_start_table_pos;
-        m_moves = (int)XMLStageParams.m_start_moves;
+        m_moves = XMLStageParams.m_start_moves;
         m_score = 0;
         m_score_coeff = 1;
         m_resurrects_num = 0;
@@ -497,7 +492,7 @@ public class Stage : MonoBehaviour
 
 
     //событие проигрыша и после отображения всех параметров, флаг позволяет перезапустить игру
-    static CallbackExtention.WhateverType ts;
+    static CallbackExtention.WhateverType m_after_continue_callback;
     public void Loose()
     {
         if (Constants.STRICT_MODE)
@@ -524,13 +519,13 @@ public class Stage : MonoBehaviour
 
 
             //после закрытия окна продолжить
-            if (ts == null)
-                ts = delegate ()
+            if (m_after_continue_callback == null)
+                m_after_continue_callback = delegate ()
                 {
                     Helper.trace("after continue screen");
                     loose_menu_duel.CreateLoose(null);
                 };
-            continue_screen.Create(ts); 
+            continue_screen.Create(m_after_continue_callback); 
         }
         else //нестрогий режим, простая реанимация
         {
@@ -560,7 +555,7 @@ public class Stage : MonoBehaviour
         Collider2D[] colliders = Physics2D.OverlapCircleAll(point_on_screen, radius, (int)StageParams.m_inst.m_explosion_mask);
 
         Vector2 distVec;
-        float temp_power, temp_mag;
+        float force, k;
         foreach (Collider2D hit in colliders)
         {
             if (hit.attachedRigidbody != null)
@@ -570,16 +565,16 @@ public class Stage : MonoBehaviour
 
                 //толкаем каждую точку границы фигур
                 PolygonCollider2D pc = (PolygonCollider2D)hit;
-                temp_power = power / pc.points.Length * hit.attachedRigidbody.mass;
+                force = power / pc.points.Length * hit.attachedRigidbody.mass;
 
                 for (int i = 0; i < pc.points.Length; i++)
                 {
-                    Vector2 temp_point = pc.transform.TransformPoint(pc.points[i]);
-                    distVec = temp_point - point_on_screen;
+                    Vector2 polygon_point = pc.transform.TransformPoint(pc.points[i]);
+                    distVec = polygon_point - point_on_screen;
                     if (distVec.magnitude > radius)
                         continue;
-                    temp_mag = 1f - distVec.magnitude / radius;
-                    hit.attachedRigidbody.AddForceAtPosition(distVec.normalized * temp_power * temp_mag, temp_point, ForceMode2D.Impulse);
+                    k = 1f - distVec.magnitude / radius;
+                    hit.attachedRigidbody.AddForceAtPosition(distVec.normalized * force * k, polygon_point, ForceMode2D.Impulse);
                 }
             }
         }

@@ -18,56 +18,56 @@ public class Teleport : MonoBehaviour
             return;
         }
 
-        float tm = StageParams.m_inst.m_teleport_time;
+        float time = StageParams.m_inst.m_teleport_time;
 
         b_in_teleport = true;
 
         Hero hero = Hero.m_inst;
 
-        PolygonCollider2D col_pol = hero.GetComponent<PolygonCollider2D>();
+        PolygonCollider2D hero_collider = hero.GetComponent<PolygonCollider2D>();
 
         Rigidbody2D rb = hero.GetComponent<Rigidbody2D>();
         rb.angularVelocity = 0;
 
         // The height is read before the collider is destroyed. It places the effects at the
         // piece's base and sets the sink depth.
-        var hero_size = col_pol.bounds.size.y;
+        var hero_size = hero_collider.bounds.size.y;
 
         float rot_z = rb.rotation;
 
-        GameObject hex1 = hero.gameObject;
-        Vector3 position1 = hex1.transform.position;
+        GameObject old_hero_obj = hero.gameObject;
+        Vector3 from_pos = old_hero_obj.transform.position;
 
         // The Hero component goes at once, while its GameObject stays as a visual that sinks at
         // the old spot.
         GameObject.DestroyImmediate( hero );
 
-        GameObject.Destroy( col_pol );
+        GameObject.Destroy( hero_collider );
 
         Vector3 to_pos = gui_game.m_inst.m_teleport_point.position;
-        to_pos.z = position1.z;
+        to_pos.z = from_pos.z;
 
-        GameObject hex2 = Object.Instantiate( StagePrefabs.m_inst.GetHeroPrefab(), to_pos, new Quaternion() );
-        GameObject eff1 = Object.Instantiate( StagePrefabs.m_inst.m_teleport_effect, position1 + new Vector3( 0, -hero_size/2, 0 ), new Quaternion() );
+        GameObject new_hero_obj = Object.Instantiate( StagePrefabs.m_inst.GetHeroPrefab(), to_pos, new Quaternion() );
+        GameObject effect_from = Object.Instantiate( StagePrefabs.m_inst.m_teleport_effect, from_pos + new Vector3( 0, -hero_size/2, 0 ), new Quaternion() );
         // The arrival effect is flipped 180 degrees relative to the departure one.
-        GameObject eff2 = Object.Instantiate( StagePrefabs.m_inst.m_teleport_effect, to_pos      + new Vector3( 0, -hero_size/2, 0 ), Quaternion.Euler( 0, 0, 180 ) );
+        GameObject effect_to = Object.Instantiate( StagePrefabs.m_inst.m_teleport_effect, to_pos      + new Vector3( 0, -hero_size/2, 0 ), Quaternion.Euler( 0, 0, 180 ) );
         
-        rb = hex2.GetComponent<Rigidbody2D>();
+        rb = new_hero_obj.GetComponent<Rigidbody2D>();
 
-        hex1.transform.DOMove( position1 + new Vector3( 0, -hero_size, 0 ), tm ).SetEase( ease_in ).OnComplete( () =>
+        old_hero_obj.transform.DOMove( from_pos + new Vector3( 0, -hero_size, 0 ), time ).SetEase( ease_in ).OnComplete( () =>
         {
-            GameObject.Destroy( hex1 );
+            GameObject.Destroy( old_hero_obj );
 
             b_in_teleport = false;
 
             // The new hero's velocity is zeroed only after the animation ends.
-            rb = hex2.GetComponent<Rigidbody2D>();
+            rb = new_hero_obj.GetComponent<Rigidbody2D>();
             rb.velocity = Vector2.zero;
 
-            GameObject.Destroy( eff1 );
-            GameObject.Destroy( eff2 );
+            GameObject.Destroy( effect_from );
+            GameObject.Destroy( effect_to );
         });
 
-        hex2.transform.DOMove( to_pos + new Vector3( 0, -hero_size, 0 ), tm ).SetEase( ease_out );
+        new_hero_obj.transform.DOMove( to_pos + new Vector3( 0, -hero_size, 0 ), time ).SetEase( ease_out );
     }
 }

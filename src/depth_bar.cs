@@ -76,8 +76,7 @@ public class depth_bar : MonoBehaviour
     public int GetDepth()
     {
         // A localPosition.y of 1200 gives 1200 / 6 = 200. Truncates toward zero.
-        float h = m_container.localPosition.y / (m_part_h / 100);
-        return (int)h;
+        return (int)(m_container.localPosition.y / (m_part_h / 100));
     }
     //------------------------------------------------------------------------
     void OnDestroy()

@@ -16,35 +16,25 @@ public class st_figures
         height = float.Parse(node.GetAttribute("height"), CultureInfo.InvariantCulture);
         move_p = float.Parse(node.GetAttribute("move_p"), CultureInfo.InvariantCulture);
 
-        float p = float.Parse(node.GetAttribute("simple"), CultureInfo.InvariantCulture);
-        p_types[0] = p;
+        p_types[(int)Figure_Base.FigureType.simple] = float.Parse(node.GetAttribute("simple"), CultureInfo.InvariantCulture);
 
-        p = float.Parse(node.GetAttribute("explosion"), CultureInfo.InvariantCulture);
-        p_types[1] = p;
+        p_types[(int)Figure_Base.FigureType.explosive] = float.Parse(node.GetAttribute("explosion"), CultureInfo.InvariantCulture);
 
-        p = float.Parse(node.GetAttribute("water"), CultureInfo.InvariantCulture);
-        p_types[4] = p;
+        p_types[(int)Figure_Base.FigureType.water] = float.Parse(node.GetAttribute("water"), CultureInfo.InvariantCulture);
 
-        p = float.Parse(node.GetAttribute("ice"), CultureInfo.InvariantCulture);
-        p_types[2] = p;
+        p_types[(int)Figure_Base.FigureType.ice] = float.Parse(node.GetAttribute("ice"), CultureInfo.InvariantCulture);
 
-        p = float.Parse(node.GetAttribute("sand"), CultureInfo.InvariantCulture);
-        p_types[3] = p;
+        p_types[(int)Figure_Base.FigureType.sand] = float.Parse(node.GetAttribute("sand"), CultureInfo.InvariantCulture);
 
-        p = float.Parse(node.GetAttribute("hole"), CultureInfo.InvariantCulture);
-        p_types[5] = p;
+        p_types[(int)Figure_Base.FigureType.hole] = float.Parse(node.GetAttribute("hole"), CultureInfo.InvariantCulture);
 
-        p = float.Parse(node.GetAttribute("rockets"), CultureInfo.InvariantCulture);
-        p_types[6] = p;
+        p_types[(int)Figure_Base.FigureType.rocket] = float.Parse(node.GetAttribute("rockets"), CultureInfo.InvariantCulture);
 
-        p = float.Parse(node.GetAttribute("rockets2"), CultureInfo.InvariantCulture);
-        p_types[7] = p;
+        p_types[(int)Figure_Base.FigureType.rocket2] = float.Parse(node.GetAttribute("rockets2"), CultureInfo.InvariantCulture);
 
-        p = float.Parse(node.GetAttribute("teleport"), CultureInfo.InvariantCulture);
-        p_types[8] = p;
+        p_types[(int)Figure_Base.FigureType.teleport] = float.Parse(node.GetAttribute("teleport"), CultureInfo.InvariantCulture);
 
-        p = float.Parse(node.GetAttribute("coin"), CultureInfo.InvariantCulture);
-        p_types[10] = p;
+        p_types[(int)Figure_Base.FigureType.coin] = float.Parse(node.GetAttribute("coin"), CultureInfo.InvariantCulture);
 
         // The total weight, so the weights need not add up to 1.
         for (int i = 0; i < p_types.Length; i++)
