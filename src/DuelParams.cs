@@ -25,10 +25,10 @@ public class DuelParams : MonoBehaviour {
 
 	public static void Init(XmlDocument xmlDoc) {
 		// A missing node or attribute throws here.
-		var mg_params = xmlDoc.SelectSingleNode("params/DuelParams");
-		m_pause_start_count = int.Parse(mg_params.Attributes["pause_start_count"].Value);
-		m_pause_delta = int.Parse(mg_params.Attributes["pause_delta"].Value);
+		var node = xmlDoc.SelectSingleNode("params/DuelParams");
+		m_pause_start_count = int.Parse(node.Attributes["pause_start_count"].Value);
+		m_pause_delta = int.Parse(node.Attributes["pause_delta"].Value);
 		// Stored as a percent in XML, so 25 becomes 0.25.
-		m_pause_percent = float.Parse(mg_params.Attributes["pause_percent"].Value, CultureInfo.InvariantCulture) * .01f;
+		m_pause_percent = float.Parse(node.Attributes["pause_percent"].Value, CultureInfo.InvariantCulture) * .01f;
 	}
 }

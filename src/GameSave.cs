@@ -168,9 +168,7 @@ public class GameSave : MonoBehaviour
     //------------------------------------------------------------------------
     public static int GetRecord()
     {
-        Params p = GetScoreID();
-        int n_best = GetParam(p);
-        return n_best;
+        return GetParam(GetScoreID());
     }
     //------------------------------------------------------------------------
     public static bool RecordScore(int score)

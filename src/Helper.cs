@@ -35,16 +35,15 @@ public class Helper : MonoBehaviour
     //---------------------------------------------
     public static T getChildComponent<T>(GameObject fromGameObject)
     {
-        T comp = fromGameObject.transform.GetComponentInChildren<T>(true);
-        return comp;
+        return fromGameObject.transform.GetComponentInChildren<T>(true);
     }
     //----------------------------------------
     public static void SetInvisible(GameObject Target)
     {
         Renderer TargetRenderer;
-        foreach (Component var in Target.GetComponentsInChildren(typeof(Renderer)))
+        foreach (Component comp in Target.GetComponentsInChildren(typeof(Renderer)))
         {
-            TargetRenderer = (Renderer)var;
+            TargetRenderer = (Renderer)comp;
             TargetRenderer.enabled = false;
         }
     }
@@ -82,13 +81,13 @@ public class Helper : MonoBehaviour
         // result does not mean the prefab is missing.
         T obj = (T)FindObjectOfType(typeof(T));           
         if(obj != null)
-            return (T)null;
+            return null;
         
         GameObject ret = CreateFromResources(str);
         if (ret)
             return ret.GetComponent<T>();
         else
-            return (T)null;
+            return null;
     }
     //------------------------------------------------
     public static string GetSceneName()
@@ -98,8 +97,7 @@ public class Helper : MonoBehaviour
     //------------------------------------------------
     public static T ParseEnum<T>(string str)
     {
-        T ret = (T)System.Enum.Parse(typeof(T), str);
-        return ret;
+        return (T)System.Enum.Parse(typeof(T), str);
     }
     //-------------------------------------------------
     static List<MaskableGraphic> locked_elements = new List<MaskableGraphic>();
@@ -114,7 +112,7 @@ public class Helper : MonoBehaviour
         if (target)
             btns = target.GetComponentsInChildren<Button>(true);
         else
-            btns = FindObjectsOfType<Button>() as Button[];         
+            btns = FindObjectsOfType<Button>();         
         
         if (flag)
         {
@@ -134,12 +132,12 @@ public class Helper : MonoBehaviour
 
                 // GetComponentsInChildren includes the button's own GameObject, so its Image can
                 // be added to the list a second time here; re-enabling it twice is harmless.
-                MaskableGraphic[] tmp = btns[i].gameObject.GetComponentsInChildren<MaskableGraphic>();
-                for (int k = 0; k < tmp.Length; k++)
+                MaskableGraphic[] graphics = btns[i].gameObject.GetComponentsInChildren<MaskableGraphic>();
+                for (int k = 0; k < graphics.Length; k++)
                 {
-                    if (tmp[k].raycastTarget)
+                    if (graphics[k].raycastTarget)
                     {
-                        locked_elements.Add(tmp[k]); tmp[k].raycastTarget = false;
+                        locked_elements.Add(graphics[k]); graphics[k].raycastTarget = false;
                     }
                 }
             } //for
@@ -159,7 +157,7 @@ public class Helper : MonoBehaviour
         if (target)
             btns = target.GetComponentsInChildren<Button>(true);
         else
-            btns = FindObjectsOfType<Button>() as Button[];
+            btns = FindObjectsOfType<Button>();
 
         for (int i = 0; i < btns.Length; i++)
         {
@@ -167,8 +165,8 @@ public class Helper : MonoBehaviour
             if (img)
                 img.raycastTarget = !flag;
 
-            MaskableGraphic[] tmp = btns[i].gameObject.GetComponentsInChildren<MaskableGraphic>();
-            foreach(MaskableGraphic m in tmp)
+            MaskableGraphic[] graphics = btns[i].gameObject.GetComponentsInChildren<MaskableGraphic>();
+            foreach(MaskableGraphic m in graphics)
                 m.raycastTarget = !flag;
         } //for
     }
@@ -197,15 +195,12 @@ public class Helper : MonoBehaviour
         long ticks = System.DateTime.Now.Ticks;
         // Ticks are 100 ns, so 10,000 ticks make one millisecond and 10,000,000 make one second;
         // the result counts local-time seconds since 1 January of year 1.
-        long seconds = (ticks / System.TimeSpan.TicksPerMillisecond) / 1000;
-        return seconds;
+        return (ticks / System.TimeSpan.TicksPerMillisecond) / 1000;
     }
-    public static long GetTicks()
+    public static long GetMilliseconds()
     {
         long ticks = System.DateTime.Now.Ticks;
-        // Despite the method name, this returns milliseconds, not raw ticks.
-        long seconds = (ticks / System.TimeSpan.TicksPerMillisecond);
-        return seconds;
+        return (ticks / System.TimeSpan.TicksPerMillisecond);
     }
     //-------------------------------------------------
     public static bool CheckInternetConnection()
@@ -218,16 +213,16 @@ public class Helper : MonoBehaviour
         return true;
     }
     //-------------------------------------------------
-    public static void AddSortingOrder(GameObject par, int layer)
+    public static void AddSortingOrder(GameObject parent, int layer)
     {
-        SpriteRenderer[] prs = par.GetComponentsInChildren<SpriteRenderer>();
+        SpriteRenderer[] prs = parent.GetComponentsInChildren<SpriteRenderer>();
         for (int i = 0; i < prs.Length; i++)
         {
             int order = prs[i].sortingOrder;
             prs[i].sortingOrder = order + layer;
         }
 
-        MeshRenderer[] mrs = par.GetComponentsInChildren<MeshRenderer>();
+        MeshRenderer[] mrs = parent.GetComponentsInChildren<MeshRenderer>();
         for (int i = 0; i < mrs.Length; i++)
         {
             int order = mrs[i].sortingOrder;
@@ -338,16 +333,16 @@ public class Helper : MonoBehaviour
     //--------------------------------------------------
     public static void DetachParticles(GameObject obj)
     {
-        ParticleSystem par = obj.GetComponentInChildren<ParticleSystem>();
+        ParticleSystem particles = obj.GetComponentInChildren<ParticleSystem>();
         // The local scale is read before reparenting and written back afterwards, so the particles
         // keep the same numeric scale under the new parent.
-        Vector3 scale = par.transform.localScale;
-        par.transform.parent = Stage.m_inst.m_trash_container.transform;
-        par.transform.localScale = scale;
-        par.Stop();
+        Vector3 scale = particles.transform.localScale;
+        particles.transform.parent = Stage.m_inst.m_trash_container.transform;
+        particles.transform.localScale = scale;
+        particles.Stop();
         // Emission stops now, and the object is destroyed three seconds later so particles already
         // emitted can fade out instead of disappearing at once.
-        Destroy(par.gameObject, 3f);
+        Destroy(particles.gameObject, 3f);
     }
 
     //-----------------------------------------------------

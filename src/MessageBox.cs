@@ -18,8 +18,7 @@ public class MessageBox : screen_base
 		m_full_message				+= '\n';
 		m_full_message				+= message;
 
-		GameObject go = Helper.getChildGameObject(gameObject, "Message");
-		go.GetComponent<Text>()		.text = m_full_message;
+		Helper.getChildGameObject(gameObject, "Message").GetComponent<Text>().text = m_full_message;
 	}
 
 	public static MessageBox Init(string message)
@@ -28,9 +27,7 @@ public class MessageBox : screen_base
 		MessageBox	mb	= FindObjectOfType<MessageBox>();
 		if (!mb)
 		{
-			GameObject ctrl		= Helper.CreateFromResources("MessageBox");
-
-			mb		= ctrl.GetComponent<MessageBox>();
+			mb		= Helper.CreateFromResources("MessageBox").GetComponent<MessageBox>();
 		}
 
 		mb.SetMessage			(message);

@@ -6,7 +6,7 @@ public class screen_base : CallbackExtention
     public static int m_screens_num = 0;
     public static List<screen_base> m_screens = new List<screen_base>();
 
-    Vector3 pos1, pos2;
+    Vector3 m_from_pos, m_to_pos;
     Vector3 m_start_pos;
 
     WhateverType m_resources_arrived_callback;
@@ -113,8 +113,8 @@ public class screen_base : CallbackExtention
     {
         // Parks the body 2h (2000 units) above its start with no animation. b_hided makes a later
         // AnimateDisappear delete at once instead of animating.
-        pos1 = m_start_pos + new Vector3(0, h * 2, 0);
-        m_body.transform.localPosition = pos1;
+        m_from_pos = m_start_pos + new Vector3(0, h * 2, 0);
+        m_body.transform.localPosition = m_from_pos;
         b_hided = true;
     }
 
@@ -126,9 +126,9 @@ public class screen_base : CallbackExtention
 
         // Close is ignored while b_pause is set. Only Appeared clears it.
         b_pause = true;
-        pos1 = m_start_pos + new Vector3(-h, 0, 0);
-        pos2 = m_start_pos;
-        m_body.transform.localPosition = pos1;
+        m_from_pos = m_start_pos + new Vector3(-h, 0, 0);
+        m_to_pos = m_start_pos;
+        m_body.transform.localPosition = m_from_pos;
 
         //анимация
         iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", 1, "time", m_animation_time, "onUpdate", "StepUpdate", "easeType", "easeOutQuad", "delay", 0d, "oncomplete", "Appeared", "oncompletetarget", gameObject));
@@ -159,9 +159,9 @@ public class screen_base : CallbackExtention
             return true;
         }
 
-        pos1 = m_start_pos;
-        pos2 = m_start_pos + new Vector3(h, 0, 0);
-        m_body.transform.localPosition = pos1;
+        m_from_pos = m_start_pos;
+        m_to_pos = m_start_pos + new Vector3(h, 0, 0);
+        m_body.transform.localPosition = m_from_pos;
 
         //анимация
         iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", 1, "time", m_animation_time, "onUpdate", "StepUpdate", "easeType", "easeInQuad", "delay", 0d, "oncomplete", "Delete", "oncompletetarget", gameObject));
@@ -183,9 +183,9 @@ public class screen_base : CallbackExtention
     public void AnimateShow()
     {
         SetActive();
-        pos1 = m_start_pos + new Vector3(-h, 0, 0);
-        pos2 = m_start_pos;
-        m_body.transform.localPosition = pos1;
+        m_from_pos = m_start_pos + new Vector3(-h, 0, 0);
+        m_to_pos = m_start_pos;
+        m_body.transform.localPosition = m_from_pos;
 
         //анимация
         iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", 1, "time", m_animation_time, "onUpdate", "StepUpdate", "easeType", "easeOutQuad", "delay", 0d, "oncomplete", "Appeared", "oncompletetarget", gameObject));
@@ -207,9 +207,9 @@ public class screen_base : CallbackExtention
             return;
         }
 
-        pos1 = m_start_pos;
-        pos2 = m_start_pos + new Vector3(h, 0, 0);
-        m_body.transform.localPosition = pos1;
+        m_from_pos = m_start_pos;
+        m_to_pos = m_start_pos + new Vector3(h, 0, 0);
+        m_body.transform.localPosition = m_from_pos;
 
         //анимация
         iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", 1, "time", m_animation_time, "onUpdate", "StepUpdate", "easeType", "easeInQuad", "delay", 0d, "oncomplete", "SetDeactive", "oncompletetarget", gameObject));
@@ -234,11 +234,11 @@ public class screen_base : CallbackExtention
         gameObject.SetActive(false);
     }
 
-    void StepUpdate(float newPosition)
+    void StepUpdate(float progress)
     {
-        // Linear blend between pos1 and pos2, with iTween easing the 0..1 value. When appearing
+        // Linear blend between m_from_pos and m_to_pos, with iTween easing the 0..1 value. When appearing
         // with h = 1000 and eased value 0.5, the body sits 500 units left of m_start_pos.
-        Vector3 v = pos1 + (pos2 - pos1) * newPosition;
+        Vector3 v = m_from_pos + (m_to_pos - m_from_pos) * progress;
         m_body.transform.localPosition = v;
     }
 
@@ -297,18 +297,18 @@ public class screen_base : CallbackExtention
             //такого прикола быть не должно, потому что выше уже проверка на вип окна выполняется, но все равно оставил
             while (m_screens.Count > 0)
             {
-                screen_base scr2 = m_screens[m_screens.Count - 1];
-                if (scr2.b_vip)
+                screen_base top_screen = m_screens[m_screens.Count - 1];
+                if (top_screen.b_vip)
                     break;
 
-                if (!scr2.b_full_screen)
+                if (!top_screen.b_full_screen)
                 {
                     // Passing forced keeps AnimateDisappear from calling DeleteScreen, which would
                     // re-show the next screen in the middle of this loop. The removal is done here
                     // instead. The base version always returns true, so only an override can stop
                     // the loop.
-                    if (scr2.AnimateDisappear(true))
-                        m_screens.Remove(scr2);
+                    if (top_screen.AnimateDisappear(true))
+                        m_screens.Remove(top_screen);
                     else
                         break;
                 }

@@ -92,22 +92,22 @@ public class show_hide : MonoBehaviour {
 	static public void ShowChildrens(GameObject obj, bool force = false){
 		// Passing true reaches inactive children as well.
 		show_hide[] ch = obj.GetComponentsInChildren<show_hide>(true);
-		foreach(show_hide go in ch){
-			go.Show(force);
+		foreach(show_hide sh in ch){
+			sh.Show(force);
 		}
 	}
 
 	static public void HideChildrens(GameObject obj, bool force = false){
 		show_hide[] ch = obj.GetComponentsInChildren<show_hide>(true);
-		foreach(show_hide go in ch){
-			go.Hide(force);
+		foreach(show_hide sh in ch){
+			sh.Hide(force);
 		}
 	}
 
 	static public void Init(GameObject obj){
 		show_hide[] ch = obj.GetComponentsInChildren<show_hide>(true);
-		foreach(show_hide go in ch){
-			go.Init();
+		foreach(show_hide sh in ch){
+			sh.Init();
 		}
 	}
 
