@@ -16,11 +16,11 @@ public class InitPurchases : MonoBehaviour
         }
         b_work = true;
         Purchaser.AddProductId("no_ads", true);
-        if (rv == null)
+        if (m_inited_callback == null)
         {
-            rv = new Purchaser.WhateverType(RealInited);
+            m_inited_callback = new Purchaser.WhateverType(RealInited);
         }
-        Purchaser.ReInitialize(rv);
+        Purchaser.ReInitialize(m_inited_callback);
     }
     /// <summary>
     /// b_work is never cleared, so ReInitialize is called at most once per run, whether or not this
@@ -31,5 +31,5 @@ public class InitPurchases : MonoBehaviour
         b_inited = true;
     }
 
-    static Purchaser.WhateverType rv = null;
+    static Purchaser.WhateverType m_inited_callback = null;
 }

@@ -36,21 +36,21 @@ public class Language : MonoBehaviour
 				json_en = new JSONObject (asset_en.text);
 
 				m_inst = this;
-				string str = PlayerPrefs.GetString("saved_language", "none");
+				string lang_id = PlayerPrefs.GetString("saved_language", "none");
 
-				if (str == "none")
+				if (lang_id == "none")
 				{
 						if (Application.systemLanguage == SystemLanguage.Russian)
 						{
-								str = "ru";
+								lang_id = "ru";
 						}
 						else
 						{
-								str = "en";
+								lang_id = "en";
 						}
 				}
 
-				SwitchLanguage (str);
+				SwitchLanguage (lang_id);
 		}
 
 		public void SwitchLanguage(string id)
@@ -82,8 +82,7 @@ public class Language : MonoBehaviour
 				// Entries are searched in order; the first holding the key wins.
 				for (int i = 0; i < json_current.Count; i++)
 				{
-						bool ok = json_current.list [i].GetField (ref ret, id, null);
-						if (ok)
+						if (json_current.list [i].GetField (ref ret, id, null))
 								return ret;
 				}
 

@@ -10,7 +10,7 @@ public class MissionsController : MonoBehaviour
 {
     public static MissionsController m_inst;
 
-    const int ACTIVE_NUM = 3;
+    public const int ACTIVE_NUM = 3;
     List<st_mission> m_active;
     //------------------------------------------------------------------------
     void Awake()

@@ -16,7 +16,7 @@ public class MissionsScreen : screen_base
     void Init()
     {
         List<st_mission> list = MissionsController.m_inst.GetActive();
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < MissionsController.ACTIVE_NUM; i++)
         {
             GameObject row = Helper.getChildGameObject(gameObject, "Mission" + (i + 1));
             row.SetActive(i < list.Count);

@@ -56,9 +56,7 @@ public class RateMeScreen : screen_base
 		// allows it. The counter does not grow while the prompt shows.
 		if (cnt >= 5 && Helper.CheckInternetConnection() && !increase_but_dont_show)
 		{
-			GameObject rate_me = Helper.CreateFromResources("RateMeScreen");
-
-			RateMeScreen rate_screen = rate_me.GetComponent<RateMeScreen>();
+			RateMeScreen rate_screen = Helper.CreateFromResources("RateMeScreen").GetComponent<RateMeScreen>();
 			rate_screen.SetCallback(callback);
 		}
 		else

@@ -62,7 +62,6 @@ public class ShopParams : MonoBehaviour
     /// </summary>
     public static st_avatar GetAvatarDta(string id)
     {
-        int count = 0;
         for (int i = 0; i < m_avatars.Count; i++)
         {
             if (m_avatars[i].id == id)
@@ -96,7 +95,6 @@ public class ShopParams : MonoBehaviour
     /// </summary>
     public static st_avatar GetAvatarOctDta(string id)
     {
-        int count = 0;
         for (int i = 0; i < m_avatars_oct.Count; i++)
         {
             if (m_avatars_oct[i].id == id)

@@ -67,8 +67,8 @@ public class SkinInfoController : MonoBehaviour {
 
     static public void UpdatePercents(){
         // Does nothing if no controller exists in the scene.
-        SkinInfoController sic = GameObject.FindObjectOfType<SkinInfoController>();
-        if(sic) sic.UpdatePercentsLocal();
+        SkinInfoController controller = GameObject.FindObjectOfType<SkinInfoController>();
+        if(controller) controller.UpdatePercentsLocal();
     }
 
 }

@@ -34,10 +34,10 @@ public class appodeal_ad_video : CallbackExtentionBool, AppodealAds.Unity.Common
         Helper.trace("appodeal ads init");
         m_stats_string = stats_string;
         SetCallback(callback);
-        ShowRewardedAd();
+        ShowAd();
     }
 
-    public void ShowRewardedAd()
+    public void ShowAd()
     {
         showInterstitial();
     }
@@ -180,8 +180,8 @@ public class appodeal_ad_video : CallbackExtentionBool, AppodealAds.Unity.Common
         loading_screen.Show();
 
         GameObject new_obj = new GameObject();
-        var rewarded_ad = new_obj.AddComponent<appodeal_ad_video>();
-        rewarded_ad.Init(stats_string, callback);
+        var ad = new_obj.AddComponent<appodeal_ad_video>();
+        ad.Init(stats_string, callback);
     }
 
     /// <summary>

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 public class blur_screen : MonoBehaviour
 {
     Image im;
-    UnityStandardAssets.ImageEffects.Blur comp;
+    UnityStandardAssets.ImageEffects.Blur m_blur;
 
     bool b_inited;
     public Shader m_blur_shader;
@@ -24,17 +24,17 @@ public class blur_screen : MonoBehaviour
 	// Use this for initialization
 	void Start ()
     {
-        comp = Camera.main.gameObject.GetComponent<UnityStandardAssets.ImageEffects.Blur>();
+        m_blur = Camera.main.gameObject.GetComponent<UnityStandardAssets.ImageEffects.Blur>();
         // A Blur component is added to the main camera if it has none, with 2 iterations and the
         // given shader. It stays disabled until a capture.
-        if (!comp)
+        if (!m_blur)
         {
-            comp = Camera.main.gameObject.AddComponent<UnityStandardAssets.ImageEffects.Blur>();
-            comp.enabled = false;
-            comp.iterations = 2;
-            comp.blurShader = m_blur_shader;
+            m_blur = Camera.main.gameObject.AddComponent<UnityStandardAssets.ImageEffects.Blur>();
+            m_blur.enabled = false;
+            m_blur.iterations = 2;
+            m_blur.blurShader = m_blur_shader;
         }
-        comp.enabled = false;
+        m_blur.enabled = false;
         StartWork();
     }
 
@@ -56,7 +56,7 @@ public class blur_screen : MonoBehaviour
     {
         // Blur is on only for the captured frame. WaitForEndOfFrame lets rendering finish, so
         // ReadPixels copies the blurred picture.
-        comp.enabled = true;
+        m_blur.enabled = true;
         yield return new WaitForEndOfFrame();
 
         CreateScreenImg();
@@ -68,19 +68,19 @@ public class blur_screen : MonoBehaviour
         mt.SetTexture("_MainTex", MakeScreenImage());
         im.material = mt;
         // Blur is switched off right after reading, so the live view is not blurred.
-        comp.enabled = false;
+        m_blur.enabled = false;
         ScreenReady();
     }
     Texture2D MakeScreenImage()
     {
         // A new screen-sized texture and material are made on each capture, read from the
         // bottom-left corner.
-        Texture2D temp = new Texture2D(Screen.width, Screen.height);
+        Texture2D tex = new Texture2D(Screen.width, Screen.height);
 
         // Read screen contents into the texture
-        temp.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
-        temp.Apply();
-        return temp;
+        tex.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+        tex.Apply();
+        return tex;
     }
     void ScreenReady()
     {
@@ -125,15 +125,15 @@ public class blur_screen : MonoBehaviour
                                     "oncomplete", "Hided",
                                     "oncompletetarget", gameObject));
     }
-    void StepUpdate(float newPosition)
+    void StepUpdate(float progress)
     {
-        // With k at 1, ocr is white, so the Lerp always gives white and only alpha changes.
+        // With k at 1, tint is white, so the Lerp always gives white and only alpha changes.
         // easeOutBack briefly pushes the value past its end point.
         float k = 1f;
-        Color ocr = new Color(k, k, k);
-        Color df = Color.Lerp(Color.white, ocr, newPosition);
-        df.a = newPosition;
-        im.color = df;
+        Color tint = new Color(k, k, k);
+        Color color = Color.Lerp(Color.white, tint, progress);
+        color.a = progress;
+        im.color = color;
     }
     void Appeared()
     {

@@ -28,8 +28,7 @@ public class btn_buy_random : MonoBehaviour
 
 	void UpdateVisibility()
 	{
-		int closed				= m_pack.GetClosedNum();
-		if (closed == 0)
+		if (m_pack.GetClosedNum() == 0)
 		{
 			gameObject.SetActive(false);
 		}

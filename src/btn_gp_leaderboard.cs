@@ -19,8 +19,7 @@ public class btn_gp_leaderboard : MonoBehaviour
     void Click()
     {
         SoundManager.PlaySound("tap");
-        bool flag = Helper.CheckInternetConnection();
-        if(!flag)
+        if(!Helper.CheckInternetConnection())
         {
             MessageBox.Init(Language.GetString("sCheckInternet"));
             return;

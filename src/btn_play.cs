@@ -20,8 +20,7 @@ public class btn_play : MonoBehaviour
         // The tap sounds even when the mode is not bought.
         if(!b_too_far && !modes_scroll.b_scrolled_a_lot)
         {
-            bool bought = GameSave.IfModePurchased(gui_select_game.m_inst.m_mode);
-            if (bought)
+            if (GameSave.IfModePurchased(gui_select_game.m_inst.m_mode))
             {
                 Stage.Play();
             }

@@ -61,10 +61,9 @@ public class btn_shop : MonoBehaviour
     public static void UpdateAttentionAll()
     {
         // Only active buttons are found. Inactive ones refresh through OnEnable when shown.
-        var arr = FindObjectsOfType<btn_shop>();
-        foreach (var o in arr)
+        foreach (var btn in FindObjectsOfType<btn_shop>())
         {
-            o.UpdateAttention();
+            btn.UpdateAttention();
         }
     }
 }

@@ -65,19 +65,18 @@ public class continue_screen : screen_base
 
     public static void Create(CallbackExtention.WhateverType callback = null)
     {
-        bool use = true;
-        bool def = false;
+        bool b_ad_ready = false;
 
         Helper.trace("create continue screen");
         if (Appodeal_Init.b_inited)
         {
-            def = AppodealAds.Unity.Api.Appodeal.canShow(AppodealAds.Unity.Api.Appodeal.REWARDED_VIDEO);
+            b_ad_ready = AppodealAds.Unity.Api.Appodeal.canShow(AppodealAds.Unity.Api.Appodeal.REWARDED_VIDEO);
         }
-        Helper.trace("ad ready: " + def.ToString());
+        Helper.trace("ad ready: " + b_ad_ready.ToString());
         // The offer appears only when a rewarded ad can show, no resurrect has been used yet, and
         // there is internet. Otherwise the callback runs at once.
-        bool another = Stage.m_resurrects_num < 1 && Helper.CheckInternetConnection() == use;
-        if (!def || !another)
+        bool b_can_respawn = Stage.m_resurrects_num < 1 && Helper.CheckInternetConnection();
+        if (!b_ad_ready || !b_can_respawn)
         {
             if (callback != null)
             {
@@ -85,10 +84,10 @@ public class continue_screen : screen_base
             }
             return;
         }
-        continue_screen cn = Helper.CreateFromResourcesOnce<continue_screen>("ContinueScreen");
-        if (!!cn && callback != null)
+        continue_screen screen = Helper.CreateFromResourcesOnce<continue_screen>("ContinueScreen");
+        if (!!screen && callback != null)
         {
-            cn.SetCallback(callback);
+            screen.SetCallback(callback);
         }
     }
 }

@@ -81,8 +81,7 @@ public class gp_init : CallbackExtentionBool
         }
         // Start runs on a later frame than AddComponent, so Init has set the callback before LogIn
         // can call Delete.
-        GameObject obj = new GameObject("gp_init");
-        init = obj.AddComponent<gp_init>();
+        init = new GameObject("gp_init").AddComponent<gp_init>();
         init.Init(callback);
     }
 }

@@ -21,10 +21,10 @@ public class gp_update_rank : CallbackExtentionObject
             LeaderboardCollection.Public,
             LeaderboardTimeSpan.AllTime, 
             (data) => {
-                IScore ps = data.PlayerScore;
-                Helper.trace("rank/score for: " + leaderboard_id + " is: " + ps?.rank + " / " + ps?.value);
+                IScore player_score = data.PlayerScore;
+                Helper.trace("rank/score for: " + leaderboard_id + " is: " + player_score?.rank + " / " + player_score?.value);
                 // Passed on as object. gp_base casts it back to IScore.
-                Delete(ps);
+                Delete(player_score);
             });
     }
     //------------------------------------------------------------------------
@@ -36,9 +36,8 @@ public class gp_update_rank : CallbackExtentionObject
     //------------------------------------------------------------------------
     public static void UpdateRank(string leaderboard_id, WhateverType callback)
     {
-        GameObject obj_updating_rank = new GameObject("updating_rank");
-        gp_update_rank gr = obj_updating_rank.AddComponent<gp_update_rank>();
-        gr.SetCallback(callback);
-        gr.Work(leaderboard_id);
+        gp_update_rank updater = new GameObject("updating_rank").AddComponent<gp_update_rank>();
+        updater.SetCallback(callback);
+        updater.Work(leaderboard_id);
     }
 }

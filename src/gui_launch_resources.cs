@@ -33,12 +33,12 @@ public class gui_launch_resources : CallbackExtention
         Tweener t = obj.transform.DOLocalMove(obj.transform.localPosition + d, resource_jump_time).SetEase(Ease.InSine).SetDelay(0.08f);
         t.OnUpdate(() =>
         {
-            // Replaces the tween's position each update with a straight line by elapsed fraction c
-            // plus an x offset of sin(πc)·height. That offset is 0 at both ends and full height at
-            // c = 0.5.
-            float c = t.ElapsedPercentage();
-            float h = Mathf.Sin(Mathf.PI * c) * resource_jump_height;
-            obj.transform.localPosition = (pos2 - pos1) * c + pos1 + new Vector3(h, 0, 0);
+            // Replaces the tween's position each update with a straight line by elapsed fraction
+            // progress plus an x offset of sin(π·progress)·height. That offset is 0 at both ends and
+            // full height at progress = 0.5.
+            float progress = t.ElapsedPercentage();
+            float offset_x = Mathf.Sin(Mathf.PI * progress) * resource_jump_height;
+            obj.transform.localPosition = (pos2 - pos1) * progress + pos1 + new Vector3(offset_x, 0, 0);
         }).OnComplete(() =>
         {
             // The callback runs and the particles are detached before obj is destroyed.
@@ -61,8 +61,8 @@ public class gui_launch_resources : CallbackExtention
         // Kept under the main camera so the flight moves with the camera.
         launch_controller.transform.SetParent(Camera.main.transform);
         obj.transform.SetParent(launch_controller.transform);
-        gui_launch_resources gprefs = launch_controller.AddComponent<gui_launch_resources>();
-        gprefs.LaunchResourceLocal(obj, end_point, callback);
+        gui_launch_resources launcher = launch_controller.AddComponent<gui_launch_resources>();
+        launcher.LaunchResourceLocal(obj, end_point, callback);
     }
     //------------------------------------------------------------------------
     public static void LaunchCoin(Vector3 start_pos, int num)
@@ -79,9 +79,9 @@ public class gui_launch_resources : CallbackExtention
     //------------------------------------------------------------------------
     public static void LaunchMoves(Vector3 start_pos, int num)
     {
-        GameObject coin = Instantiate(StagePrefabs.m_inst.m_figure_move, start_pos, default(Quaternion));
-        Vector3 coin_point = gui_game.m_inst.GetMoveArrivePoint();
-        LaunchResource(coin, coin_point, () =>
+        GameObject move = Instantiate(StagePrefabs.m_inst.m_figure_move, start_pos, default(Quaternion));
+        Vector3 move_point = gui_game.m_inst.GetMoveArrivePoint();
+        LaunchResource(move, move_point, () =>
         {
             // Moves are added on arrival, and then the counter animation plays.
             Stage.m_inst.ChangeMoves(num);

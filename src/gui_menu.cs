@@ -108,8 +108,7 @@ public class gui_menu : MonoBehaviour
         // The counter is increased before it is read, so the very first launch reads 1 and marks
         // the user as fresh.
         GameSave.ChangeParam(GameSave.Params.sessions_num, 1);
-        int sessions_num = GameSave.GetParam(GameSave.Params.sessions_num);
-        if (sessions_num == 1)
+        if (GameSave.GetParam(GameSave.Params.sessions_num) == 1)
         {
             GameParams.b_fresh_user = true;
         }
@@ -142,9 +141,9 @@ public class gui_menu : MonoBehaviour
             Analitics.LogEvent("google_play", "inited");
             // One rank is fetched per mode index, matching rank_text, which reads
             // GetRank((int)mode).
-            gp_base.UpdateRank(0);
-            gp_base.UpdateRank(1);
-            gp_base.UpdateRank(2);
+            gp_base.UpdateRank((int)Stage.GameMode.octagon);
+            gp_base.UpdateRank((int)Stage.GameMode.simple);
+            gp_base.UpdateRank((int)Stage.GameMode.moves);
         }
     }
 
@@ -171,15 +170,15 @@ public class gui_menu : MonoBehaviour
         // delegate reopens the menu and info panel afterwards.
         if (MissionsController.IfSomethingChanged())
         {
-            if(rw == null)
+            if(m_reopen_callback == null)
             {
-                rw = delegate
+                m_reopen_callback = delegate
                 {
                     m_inst.Show();
                     gui_info.m_inst.Show();
                 };
             }
-            if (MissionsScreen.Create(rw))
+            if (MissionsScreen.Create(m_reopen_callback))
             {
                 return;
             }
@@ -198,5 +197,5 @@ public class gui_menu : MonoBehaviour
         MissionsController.m_inst.Init();
     }
 
-    private static CallbackExtention.WhateverType rw = null;
+    private static CallbackExtention.WhateverType m_reopen_callback = null;
 }

@@ -86,36 +86,36 @@ public class gui_mode : MonoBehaviour
     void UpdateVisual()
     {
         string id;
-        st_avatar stt;
+        st_avatar dta;
         // Octagon skins come from their own table. Moves and simple share the regular avatar table
         // but keep separate selected ids.
         if (m_mode == Stage.GameMode.octagon)
         {
             id = Hero.GetAvatarOctID();
-            stt = ShopParams.GetAvatarOctDta(id);
+            dta = ShopParams.GetAvatarOctDta(id);
         }
         else if (m_mode == Stage.GameMode.moves)
         {
             id = Hero.GetAvatarMoveID();
-            stt = ShopParams.GetAvatarDta(id);
+            dta = ShopParams.GetAvatarDta(id);
         }
         else
         {
             id = Hero.GetAvatarID();
-            stt = ShopParams.GetAvatarDta(id);
+            dta = ShopParams.GetAvatarDta(id);
         }
-        if (stt == null)
+        if (dta == null)
         {
             return;
         }
         // OnEnable calls this each time the card appears, so the prefab is reloaded only when the
         // skin image name changes.
-        if (m_visual_prefab_id == stt.img)
+        if (m_visual_prefab_id == dta.img)
         {
             return;
         }
-        m_visual_prefab_id = stt.img;
-        UnityEngine.Object loaded = Resources.Load("Hero_Visual/" + stt.img);
+        m_visual_prefab_id = dta.img;
+        UnityEngine.Object loaded = Resources.Load("Hero_Visual/" + dta.img);
         if (!!loaded && !!m_visual)
         {
             // The new instance replaces the old one in place, keeping its world position and local
@@ -123,10 +123,10 @@ public class gui_mode : MonoBehaviour
             Vector3 pos = m_visual.transform.position;
             Vector3 scale = m_visual.transform.localScale;
             Destroy(m_visual);
-            GameObject nw = Instantiate(loaded as GameObject, pos, new Quaternion());
-            nw.transform.SetParent(transform);
-            nw.transform.localScale = scale;
-            m_visual = nw;
+            GameObject new_visual = Instantiate(loaded as GameObject, pos, new Quaternion());
+            new_visual.transform.SetParent(transform);
+            new_visual.transform.localScale = scale;
+            m_visual = new_visual;
             foreach (SpriteRenderer rend in m_visual.GetComponentsInChildren<SpriteRenderer>())
             {
                 // Preview sprites render outside masks, and particles simulate locally so they

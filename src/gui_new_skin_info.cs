@@ -53,17 +53,16 @@ public class gui_new_skin_info : MonoBehaviour
     }
     void ShowFirst()
     {
-        st_avatar stt = ShopParams.GetAvatarDta(m_want_show[0]);
+        st_avatar dta = ShopParams.GetAvatarDta(m_want_show[0]);
         // The id is removed before the null check, so an unknown id is dropped instead of blocking
         // the queue.
         m_want_show.RemoveAt(0);
-        if (stt == null)
+        if (dta == null)
         {
             return;
         }
         b_at_work = true;
-        Texture2D tx = Resources.Load<Texture2D>("Hero/" + stt.img);
-        Helper.ReplaceImage(m_skin, tx);
+        Helper.ReplaceImage(m_skin, Resources.Load<Texture2D>("Hero/" + dta.img));
         m_container.SetActive(true);
         m_container.transform.localPosition = m_hide_point.localPosition;
         m_container.transform.DOLocalMove(m_show_point, m_appear_time).SetEase(m_ease_in).OnComplete(delegate

@@ -57,8 +57,7 @@ public class gui_select_game : MonoBehaviour
     }
     public void UpdateVisual()
     {
-        bool buyed = GameSave.IfModePurchased(m_mode);
-        m_tap_to_play.gameObject.SetActive(buyed);
+        m_tap_to_play.gameObject.SetActive(GameSave.IfModePurchased(m_mode));
     }
     private void ApplyChanges(Stage.GameMode old, Stage.GameMode mode)
     {
@@ -86,10 +85,10 @@ public class gui_select_game : MonoBehaviour
         // instantiated.
         DestroyImmediate(Hero.m_inst.gameObject);
         GameObject newhero = Instantiate(prefab, pos, new Quaternion());
-        Hero hr = newhero.GetComponent<Hero>();
-        if (!!hr)
+        Hero hero = newhero.GetComponent<Hero>();
+        if (!!hero)
         {
-            hr.Disable(true);
+            hero.Disable(true);
         }
     }
 

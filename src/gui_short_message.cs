@@ -78,11 +78,11 @@ public class gui_short_message : MonoBehaviour
     {
         m_inst = null;
     }
-    public static void Show(string id)
+    public static void Show(string message)
     {
         if (!!m_inst)
         {
-            m_inst.ShowLocal(id);
+            m_inst.ShowLocal(message);
         }
     }
     public static void ForceHide()

@@ -25,7 +25,7 @@ public class modes_scroll : show_hide_message
     {
         // Cards are sorted left to right by x, so scroll index i is the i-th card from the left.
         // SetScroll casts that index to GameMode.
-        gui_mode[] md_scroll = m_scroll_object.GetComponentsInChildren<gui_mode>().OrderBy(go => go.transform.position.x).ToArray();
+        gui_mode[] md_scroll = m_scroll_object.GetComponentsInChildren<gui_mode>().OrderBy(md => md.transform.position.x).ToArray();
         for (int i = 0; i < md_scroll.Length; i++ )
         {
             AddScrollPoint(md_scroll[i].m_center_point);
@@ -70,10 +70,10 @@ public class modes_scroll : show_hide_message
         }
         // The pointer is converted to world units, so the 1 and 2 thresholds below are world
         // distances.
-        Vector2 mus_pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        Vector2 mouse_pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         if (Input.GetMouseButtonDown(0) && !b_pause)
         {
-            m_start_pos = mus_pos;
+            m_start_pos = mouse_pos;
             m_start_object_pos = m_scroll_object.transform.position;
             // Any running snap tween is stopped so the drag starts from where the strip is now.
             m_scroll_object.transform.DOKill();
@@ -81,7 +81,7 @@ public class modes_scroll : show_hide_message
         }
         if (Input.GetMouseButton(0) && b_pressed)
         {
-            Vector2 diff = mus_pos - m_start_pos;
+            Vector2 diff = mouse_pos - m_start_pos;
             Vector3 scroll_pos = m_start_object_pos;
             scroll_pos.x += diff.x;
             m_scroll_object.transform.position = scroll_pos;
@@ -94,7 +94,7 @@ public class modes_scroll : show_hide_message
         }
         if (Input.GetMouseButtonUp(0) && b_pressed)
         {
-            Vector2 diff = mus_pos - m_start_pos;
+            Vector2 diff = mouse_pos - m_start_pos;
             // Changing cards needs a net move of more than 2 units and the swipe flag. Otherwise
             // the strip snaps back. Dragging right, a positive diff, goes to the previous card.
             if (Mathf.Abs(diff.x) > 2 && b_scrolled_a_lot)
@@ -133,8 +133,7 @@ public class modes_scroll : show_hide_message
         // 3, so diff.x is -3 and the strip shifts 3 left.
         Vector3 old = m_center_point.position;
         Vector3 point_old = m_center_point.localPosition;
-        Vector3 point_new_pos = m_scroll_points[m_current].position;
-        m_center_point.position = point_new_pos;
+        m_center_point.position = m_scroll_points[m_current].position;
         Vector3 point_new = m_center_point.localPosition;
         m_center_point.position = old;
 

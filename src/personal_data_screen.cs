@@ -3,9 +3,7 @@ using UnityEngine.UI;
 
 public class personal_data_screen : screen_base 
 {
-	public delegate void WhateverType2(bool flag);
-
-    WhateverType2 on_close2;
+    CallbackExtentionBool.WhateverType on_close;
     
     public override void Start() 
 	{
@@ -53,9 +51,9 @@ public class personal_data_screen : screen_base
 		Close(false);
 	}
 
-	public void Init(WhateverType2 callback)
+	public void Init(CallbackExtentionBool.WhateverType callback)
 	{
-		on_close2						= callback;
+		on_close						= callback;
 	}
 
 	/// <summary>
@@ -72,7 +70,7 @@ public class personal_data_screen : screen_base
 			Appodeal_Init.Init			();
 			PlayerPrefs.SetInt			("personal_data_flag", 1);
 
-		    if (on_close2 != null)      on_close2(flag);
+		    if (on_close != null)      on_close(flag);
 
 			Close						();
 		}
@@ -82,12 +80,12 @@ public class personal_data_screen : screen_base
 		}
 	}
 
-	public static personal_data_screen Create(WhateverType2 callback)
+	public static personal_data_screen Create(CallbackExtentionBool.WhateverType callback)
 	{
 		// Once consent is stored, the dialog is skipped and the callback gets true at once.
-		bool b_closed			= PlayerPrefs.GetInt("personal_data_flag") == 1;
+		bool b_accepted			= PlayerPrefs.GetInt("personal_data_flag") == 1;
 
-		if (b_closed)
+		if (b_accepted)
 		{
 			if (callback != null) callback(true);
 			return null;

@@ -31,15 +31,14 @@ public class shop_avatar : MonoBehaviour
     {
         // The object name must hold '_' and then a 1-based number, which becomes a 0-based index:
         // "avatar_3" gives 2. A part that is not a number leaves 0.
-        string[]	name_pack	= gameObject.name.Split('_');
+        string[]	name_parts	= gameObject.name.Split('_');
         int         num			= 0;
-        if (int.TryParse(name_pack[1], out num))  num--;
+        if (int.TryParse(name_parts[1], out num))  num--;
 
         m_dta				    = ShopParams.GetAvatarDta(pack_id, num);
         if (m_dta == null)		return;
 
-        Texture2D t			    = Resources.Load<Texture2D>("Hero/" + m_dta.img);
-        Helper                  .ReplaceImage(m_icon, t);
+        Helper                  .ReplaceImage(m_icon, Resources.Load<Texture2D>("Hero/" + m_dta.img));
 
         UpdateStatus		    ();
     }
@@ -63,13 +62,13 @@ public class shop_avatar : MonoBehaviour
 
         m_mark.SetActive                        (cur_id == m_dta.id);
 
-        float m_percent                   = m_dta.GetPercent();
+        float percent                     = m_dta.GetPercent();
         // Progress is capped at 1, and full progress marks the skin as open. At 0.25, the gray
         // overlay covers 0.75.
-        if (m_percent >= 1)     {m_percent = 1;     m_state = 1;}
+        if (percent >= 1)       {percent = 1;     m_state = 1;}
         else                    {m_state = 0;}
 
-        m_icon_gray.fillAmount              = 1f - m_percent;
+        m_icon_gray.fillAmount              = 1f - percent;
 
         UpdateAttention                     ();
     }

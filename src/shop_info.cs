@@ -39,8 +39,7 @@ public class shop_info : CallbackExtention {
 
     void Init(st_avatar dta){
         m_dta = dta;
-        Texture2D tex2d = Resources.Load<Texture2D>("Hero/"+dta.img);
-        Helper.ReplaceImage(m_icon, tex2d);
+        Helper.ReplaceImage(m_icon, Resources.Load<Texture2D>("Hero/"+dta.img));
 
         // Once the skin is fully unlocked, percent is clamped to 1 and the popup closes itself. So
         // re-running Init after a reward or purchase dismisses it.
@@ -115,10 +114,10 @@ public class shop_info : CallbackExtention {
     static public void Create(st_avatar dta, WhateverType callback){
         // CreateFromResourcesOnce can return null. In that case neither Init nor the callback is
         // applied.
-        shop_info go = Helper.CreateFromResourcesOnce<shop_info>("ShopInfo");
-        if(go){
-            go.Init(dta);
-            go.SetCallback(callback);
+        shop_info info = Helper.CreateFromResourcesOnce<shop_info>("ShopInfo");
+        if(info){
+            info.Init(dta);
+            info.SetCallback(callback);
         }
         return;
     } 

@@ -60,8 +60,7 @@ public class shop_pack : CallbackExtention {
         for (int i = 0; i < m_objects.Length; i++){
             if(m_objects[i].GetState() == 0) list.Add(i);
         }
-        int rand = Random.Range(0, list.Count);
-        m_selected_i = list[rand];
+        m_selected_i = list[Random.Range(0, list.Count)];
 
         m_random_selector.SetActive(true);
         GameObject obj = m_objects[m_selected_i].gameObject;

@@ -12,13 +12,13 @@ public class shop_screen : shop_screen_base
     }
 
     static public void Create(WhateverType callback){
-        shop_screen_base go = Helper.CreateFromResourcesOnce<shop_screen_base>("ShopScreen");
-        if(go){
-            go.Init();
+        shop_screen_base screen = Helper.CreateFromResourcesOnce<shop_screen_base>("ShopScreen");
+        if(screen){
+            screen.Init();
             gui_menu.m_inst.Hide();
             gui_info.m_inst.Hide(false);
-            go.Show(false);
-            go.SetCallback(callback);
+            screen.Show(false);
+            screen.SetCallback(callback);
         }
     }
 

@@ -7,13 +7,13 @@ using UnityEngine.UI;
 public class shop_screen_oct : shop_screen_base
 {
     static public void Create(WhateverType callback){
-        shop_screen_base go = Helper.CreateFromResourcesOnce<shop_screen_base>("ShopScreenOct");
-        if(go){
-            go.Init();
+        shop_screen_base screen = Helper.CreateFromResourcesOnce<shop_screen_base>("ShopScreenOct");
+        if(screen){
+            screen.Init();
             gui_menu.m_inst.Hide();
             gui_info.m_inst.Hide(false);
-            go.Show(false);
-            go.SetCallback(callback);
+            screen.Show(false);
+            screen.SetCallback(callback);
         }
     }
 

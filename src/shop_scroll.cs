@@ -32,11 +32,10 @@ public class shop_scroll : MonoBehaviour {
 
 	void Start () {
         if(!m_scroll_object) return;
-        shop_pack[] arr = m_scroll_object.GetComponentsInChildren<shop_pack>();
         // Packs are sorted left to right so indices match screen order and the tab points.
-        shop_pack[] arr2 = arr.OrderBy(go => go.transform.position.x).ToArray();
-        for(int i =0; i<arr2.Length; i++){
-            AddScrollPoint(arr2[i].m_center_point);
+        shop_pack[] packs = m_scroll_object.GetComponentsInChildren<shop_pack>().OrderBy(pack => pack.transform.position.x).ToArray();
+        for(int i =0; i<packs.Length; i++){
+            AddScrollPoint(packs[i].m_center_point);
         }
         if(m_btn_right) m_btn_right.onClick.AddListener(() =>{
             ScrollTo(1);

@@ -18,8 +18,7 @@ public class st_avatar
         id = node.GetAttribute("id");
         pack_id = int.Parse(node.GetAttribute("pack_id"));
         img = node.GetAttribute("img");
-        string _unlock_type = node.GetAttribute("unlock_type");
-        unlock_type = Helper.ParseEnum<ShopParams.ShopPackType>(_unlock_type);
+        unlock_type = Helper.ParseEnum<ShopParams.ShopPackType>(node.GetAttribute("unlock_type"));
         string _unlock_achiev_type = node.GetAttribute("unlock_param_string");
         // An empty unlock_param_string leaves unlock_achiev_type at its enum default.
         if (_unlock_achiev_type.Length > 0)
@@ -76,7 +75,6 @@ public class st_avatar
     /// </summary>
     public bool IfNeedAttention()
     {
-        int count = PlayerPrefs.GetInt("attention_" + id);
-        return count == 1;
+        return PlayerPrefs.GetInt("attention_" + id) == 1;
     }
 }

@@ -21,7 +21,7 @@ public class tab_points : MonoBehaviour {
     tab_point[] m_points;
 
     void Awake () {
-        m_points = gameObject.GetComponentsInChildren<tab_point>().OrderBy(go => go.transform.position.x).ToArray();
+        m_points = gameObject.GetComponentsInChildren<tab_point>().OrderBy(p => p.transform.position.x).ToArray();
         Set(0);
     }
     
